@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class FPSDisplay : MonoBehaviour
+{
+    private float deltaTime;
+
+    void Update()
+    {
+        // Exponential smoothing: each frame moves the average 10% of the way to the newest
+        // unscaled frame time, so time scale does not affect it.
+        deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
+    }
+
+    void OnGUI()
+    {
+        int w = Screen.width, h = Screen.height;
+
+        GUIStyle style = new GUIStyle();
+
+        // Label height and font size are 2% of screen height.
+        Rect rect = new Rect(0, 0, w, h * 2 / 100);
+        style.alignment = TextAnchor.UpperLeft;
+        style.fontSize = h * 2 / 100;
+        style.normal.textColor = new Color (0.0f, 0.0f, 0.5f, 1.0f);
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
+        GUI.Label(rect, text, style);
+    }
+}
