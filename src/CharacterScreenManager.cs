@@ -237,7 +237,7 @@ public class CharacterScreenManager : MonoBehaviour
         int currentHP = hpGrowthCurve.GetLevelValue(currentLevel);
         int currentATK = atkGrowthCurve.GetLevelValue(currentLevel);
 
-        if((currentLevel + 1) < maxLevel)
+        if((currentLevel + 1) <= maxLevel)
         {
             int nextHPValue = hpGrowthCurve.GetLevelValue(currentLevel + 1);    
             int nextATKValue = atkGrowthCurve.GetLevelValue(currentLevel + 1);

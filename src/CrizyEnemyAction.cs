@@ -79,6 +79,17 @@ public class CrizyEnemyAction : EnemyAction
         ChargeAttack();
     }
 
+    public override void OnBeingHit(Transform source, OnHitEffect onHitEffect = null) {
+        // A hit during the charge cancels it, so the interrupt's EndCharge releases no fan.
+        if (IsInvoking("EndCharge")) {
+            CancelInvoke("EndCharge");
+            isCharging = false;
+            animationController.EndCharge();
+        }
+
+        base.OnBeingHit(source, onHitEffect);
+    }
+
     public override void ChargeAttack() {
         attackTimer = actionClips.chargeAttackClip.length;
         animationController.TriggerChargeAttack();

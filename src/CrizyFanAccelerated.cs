@@ -45,12 +45,12 @@ public class CrizyFanAccelerated : AcceleratedProjectile
     }
 
     /// <summary>
-    /// Mirrors the sprite when moving left; checked only once, at Start.
+    /// Mirrors the sprite when launched left; checked only once, at Start.
     /// </summary>
     void SetScale()
     {
         float scale = 1;
-        if (rb.velocity.x < 0)
+        if (direction.x < 0)
         {
             scale = -1;
         }

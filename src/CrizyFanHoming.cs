@@ -56,7 +56,7 @@ public class CrizyFanHoming : HomingProjectile
     void SetScale()
     {
         float scale = 1;
-        if (rb.velocity.x < 0)
+        if (direction.x < 0)
         {
             scale = -1;
         }

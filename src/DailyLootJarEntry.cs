@@ -21,20 +21,12 @@ public class DailyLootJarEntry : PremiumShopEntry
     {
         if(received)
         {
-            int h = System.DateTime.Now.Hour;
-            int m = System.DateTime.Now.Minute;
-            int s = System.DateTime.Now.Second;
-
             // Counts down to local midnight. At 10:15:20 this shows 13:44:40.
-            int hToDisplay = 23 - h;
-            int mToDisplay = 59 - m;
-            int sToDisplay = 60 - s;
-            countdownText.text = string.Format("{0}:{1}:{2}", hToDisplay, mToDisplay, sToDisplay);
+            System.TimeSpan left = System.DateTime.Today.AddDays(1) - System.DateTime.Now;
+            countdownText.text = string.Format("{0}:{1}:{2}", left.Hours, left.Minutes, left.Seconds);
 
-            // The three parts each stay at zero or above within a day, so this sum is never
-            // negative and this branch does not refresh the state.
-            int totalDiff = hToDisplay + mToDisplay + sToDisplay;
-            if(totalDiff < 0)
+            // Once the claim is from an earlier day, the jar can be claimed again.
+            if(lastClaimDate.Date != System.DateTime.Now.Date)
             {
                 Init();
             }

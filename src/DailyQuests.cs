@@ -202,6 +202,7 @@ public class DailyQuestManager: MonoBehaviour
             }
 
             List<int> unlockedDQIndexes = DataManager.GetUnlockedDQIndexes();
+            if (unlockedDQIndexes.Contains(dqIndex)) { return; }
             unlockedDQIndexes.Add(dqIndex);
 
             DataManager.SaveUnlockedDQIndexes(unlockedDQIndexes);

@@ -52,7 +52,7 @@ public class DataManager : MonoBehaviour
 
     public static void DeleteTeamCharacterIndexes()
     {
-
+        File.Delete(teamCharacterIndexesPath);
     }
 
     public static void SaveCharacterLevel(string characterName, LevelData data)
@@ -90,6 +90,7 @@ public class DataManager : MonoBehaviour
 
     public static void UnlockCharacter(string characterName)
     {
+        Directory.CreateDirectory(characterLevelPath);
         string savePath = characterLevelPath + "/" + characterName + "_unlock.dat";
 
         var file = File.Create(savePath);
@@ -263,7 +264,7 @@ public class DataManager : MonoBehaviour
     {
         if (!Directory.Exists(dailyQuestPath)) { return; }
 
-        string[] files = Directory.GetFiles(dailyQuestPath);
+        string[] files = Directory.GetFiles(dailyQuestPath, "*_progress.dat");
 
         for (int i = 0; i < files.Length; i++)
         {
@@ -467,6 +468,7 @@ public class DataManager : MonoBehaviour
 
     public static void SaveUnlockedDQIndexes(System.Collections.Generic.List<int> indexes)
     {
+        Directory.CreateDirectory(dailyQuestPath);
         string savePath = dailyQuestPath + "/unlocked.dat";
 
         var file = File.Create(savePath);
@@ -563,6 +565,7 @@ public class DataManager : MonoBehaviour
 
     public static void UnlockChapter(int chapterNumber)
     {
+        Directory.CreateDirectory(stageDataPath);
         string savePath = stageDataPath + "/" + string.Format("chapter{0}.data", chapterNumber);
 
         var file = File.Create(savePath);
@@ -1274,11 +1277,12 @@ public class DataManager : MonoBehaviour
             tmp = true;
         }
 
-        return true;
+        return tmp;
     }
 
     public static void UnlockAutoLoot()
     {
+        Directory.CreateDirectory(autolootPath);
         string savePath = autolootPath + string.Format("/unlocked.dat");
 
         File.Create(savePath).Close();
@@ -1361,6 +1365,8 @@ public class DataManager : MonoBehaviour
         DeleteAllFilesInDirectory(catDataPath);
         DeleteAllFilesInDirectory(starDataPath);
         DeleteAllFilesInDirectory(autolootPath);
+        DeleteAllFilesInDirectory(premiumShopPath);
+        DeleteTeamCharacterIndexes();
     }
 
 }

@@ -37,6 +37,7 @@ public class DynamicRectSize : MonoBehaviour
 
     private void SetDynamicSize()
     {
+        Awe();
     }
 
     public static Vector2 GetCurrentScreenAspectRation()

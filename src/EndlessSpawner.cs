@@ -140,7 +140,7 @@ public class EndlessSpawner : MonoBehaviour
 
     void DeleteDead()
     {
-        for (int i = 0; i < deadCharacters.Count; i++)
+        for (int i = deadCharacters.Count - 1; i >= 0; i--)
         {
             if (deadCharacters[i] != null && !deadCharacters[i].gameObject.activeSelf)
             {

@@ -30,6 +30,7 @@ public class EnemyAction : CharacterAction
     #endregion
 
     void Start() {
+        downCounter = battleStats.maxAttackToDown;
         specialAttackRegenTimer = specialAttackRegeneration;
     }
 
@@ -45,7 +46,7 @@ public class EnemyAction : CharacterAction
     public virtual bool CanAttack() {
         bool canAttack = true;
 
-        if(isAttacking || isFlinching || isGrabbed || isDown || character.movement.isAirborne) {
+        if(isDead || isAttacking || isFlinching || isGrabbed || isDown || character.movement.isAirborne) {
             canAttack = false;
         }
 
@@ -55,7 +56,7 @@ public class EnemyAction : CharacterAction
     public virtual bool CanUseSpecialAttack() {
         bool canAttack = true;
 
-        if(isAttacking || isFlinching || isGrabbed || isDown || character.movement.isAirborne) {
+        if(isDead || isAttacking || isFlinching || isGrabbed || isDown || character.movement.isAirborne) {
             canAttack = false;
         }
 
@@ -140,6 +141,7 @@ public class EnemyAction : CharacterAction
     }
 
     public override void Thrown() {
+        base.Thrown();
         character.movement.EndTargetMovementDestination();
     }
 

@@ -77,7 +77,7 @@ public class EnemyController : MonoBehaviour
 	
 	void Update()
     {
-        if (hasControl)
+        if (hasControl && !enemyAction.isDead)
         {
             Act();
         }        

@@ -51,11 +51,11 @@ public class EnergySystemMenu : MonoBehaviour
 	    	}
     	}
 
-    	// At full energy the panel is hidden, but DisplayCountdown below re-enables it in the same
-    	// call.
+    	// At full energy the panel is hidden and no countdown runs.
     	if (EnergyManager.instance.energy >= EnergyManager.instance.maxEnergy)
     	{
     		countdownPanel.SetActive(false);
+    		return;
     	}
 
     	DisplayCountdown();

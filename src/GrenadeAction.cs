@@ -90,13 +90,9 @@ public class GrenadeAction : EnemyAction
 
     public override void ThrowItem() {
         EndCharge();
-        ReduceSpecialAttackCount();
 
-        // Captured before the base throw, which clears the held item through DropItem.
-        Grenade grenade = (Grenade)character.item;
-
+        // The base throw drops the grenade through DropItem, which arms it and spends the charge.
         base.ThrowItem();
-        ActivateBomb(grenade);
     }
 
 

@@ -49,8 +49,9 @@ public class Paperdoll : MonoBehaviour
             Sprite sp = stateBasisRenderer.sprite;
             if(sp != null) {
                 string num = sp.name[sp.name.Length - 1].ToString();
-                if(int.TryParse(num, out state)) {
-                    return state;
+                int parsed;
+                if(int.TryParse(num, out parsed)) {
+                    return parsed;
                 }
             }
         }

@@ -201,7 +201,7 @@ public class PlayerController : MonoBehaviour
         }
     }
     void OnPressCancelled() {
-        
+        playerAction.EndCharge();
     }
     void OnFlick(Vector2 direction) {
         if (playerAction.isAttacking || playerAction.isFlinching  || playerAction.isDown || playerAction.isDead ||playerMovement.isAirborne) {

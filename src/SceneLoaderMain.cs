@@ -16,7 +16,7 @@ public class SceneLoaderMain : MonoBehaviour
         }
     }
 
-    public static void LoadScene(string sceneName, LoadSceneMode mode)
+    public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
     {
         SceneManager.LoadScene(sceneName, mode);
     }

@@ -109,19 +109,12 @@ public class ShopMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Time left until local midnight. At 10:15:20 it shows 13:44:40; at second 0 the seconds field
-    /// shows 60. Fields are not zero-padded.
+    /// Time left until local midnight. At 10:15:20 it shows 13:44:40. Fields are not zero-padded.
     /// </summary>
     void UpdateRestockTimer()
     {
-        int hours = System.DateTime.Now.Hour;
-        int min = System.DateTime.Now.Minute;
-        int sec = System.DateTime.Now.Second;
+        System.TimeSpan left = System.DateTime.Today.AddDays(1) - System.DateTime.Now;
 
-        int hoursLeft = 23 - hours;
-        int minLeft = 59 - min;
-        int secLeft = 60 - sec;
-
-        countdownText.text = string.Format("{0}:{1}:{2}", hoursLeft, minLeft, secLeft);
+        countdownText.text = string.Format("{0}:{1}:{2}", left.Hours, left.Minutes, left.Seconds);
     }
 }

@@ -51,7 +51,7 @@ public class Stage : MonoBehaviour
         EnableSection(0);
         InstantiatePlayerPackage();
         SetPlayerPosition();
-        Player.instance.EnableController();
+        PlayerCharacterContainer.instance.currentPlayer.EnableController();
     }
 
     void EnableSection(int index)
@@ -94,6 +94,7 @@ public class Stage : MonoBehaviour
     void OnStageComplete()
     {
         Debug.Log("ON STAGE COMPLETE");
+        if (DialogueSystem.DialogueManager.instance != null) {DialogueSystem.DialogueManager.instance.OnDialogueEndEvent -= OnStageComplete;}
         Award();
         if (onStageComplete != null)
         {
@@ -115,7 +116,8 @@ public class Stage : MonoBehaviour
     void Award()
     {
         // First clears give the level rewards; repeat clears give the stage's auto-loot rewards.
-        if (!stageLevelInfo.completed)
+        // The saved completion is what the selected stage's level carries.
+        if (!GameManager.GetSelectedStageInfo().GetLevelInfoOfDifficulty(GameManager.instance.stageDifficulty).completed)
         {
             Inventory.instance.AddGem(stageLevelInfo.gemReward);
             Inventory.instance.AddCoins(stageLevelInfo.goldReward);

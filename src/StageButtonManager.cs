@@ -16,7 +16,7 @@ public class StageButtonManager : MonoBehaviour
 	{
 		for (int i = 0; i < stageButtons.Length; i++)
 		{
-			StageData stageData = DataManager.GetStageData(i + 1);
+			StageData stageData = DataManager.GetStageData(stageButtons[i].stageInfo.chapterNumber, i + 1);
 			// Saved data is merged into the button's existing info, and the stage number is then
 			// set from the button's position.
 			stageButtons[i].stageInfo = stageData.ToStageInfo(stageButtons[i].stageInfo);

@@ -54,9 +54,6 @@ public class StageInfoMenu : MonoBehaviour
 	void SetButtons()
 	{
 		bool isUnlocked = !otherCharacter.isLocked;
-		// Always forced to false, so only the play button is shown whatever the character lock
-		// state.
-		isUnlocked = false;
 		playButton.SetActive(!isUnlocked);
 		teamButton.SetActive(isUnlocked);
 	}
@@ -178,7 +175,7 @@ public class StageInfoMenu : MonoBehaviour
 	{
 		StageInfo stageInfo = GameManager.GetSelectedStageInfo();
 
-		quicklootEndCooldown = DataManager.GetQuicklootEndCooldown(stageInfo.stageNumber);
+		quicklootEndCooldown = DataManager.GetQuicklootEndCooldown(stageInfo.chapterNumber + "-" + stageInfo.stageNumber);
 		// A cooldown end that is already past, or the default when nothing was saved, means no
 		// cooldown.
 		if(quicklootEndCooldown > DateTime.Now)
@@ -268,8 +265,8 @@ public class StageInfoMenu : MonoBehaviour
 		double quicklootCDSeconds = 5 * 60;
 		DateTime endCooldown = DateTime.Now.AddSeconds(quicklootCDSeconds);
 
-		// The cooldown is stored per stage number, so each stage has its own timer.
-		DataManager.SaveQuicklootEndCooldown(endCooldown, stageInfo.stageNumber);
+		// The cooldown is stored per chapter and stage, like "2-5", so each stage has its own timer.
+		DataManager.SaveQuicklootEndCooldown(endCooldown, stageInfo.chapterNumber + "-" + stageInfo.stageNumber);
 
 		// Costs 2 energy, the same as Play; HasEnergyForAutoLoot checks the same threshold.
 		EnergyManager.instance.ConsumeEnergy(2);

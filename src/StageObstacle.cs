@@ -31,7 +31,7 @@ public class StageObstacle : HitBox
 
     private void Start()
     {
-    	transform.position = AreaBounds.ClampToBounds(transform.position, boxCollider2D);
+    	transform.position = AreaBounds.ClampToBounds(transform.position, boxCollider2D, true);
     }
 
     /// <summary>
@@ -39,7 +39,7 @@ public class StageObstacle : HitBox
     /// </summary>
     private void Update()
     {
-    	Vector2 clamped = AreaBounds.ClampToBounds(transform.position, boxCollider2D);
+    	Vector2 clamped = AreaBounds.ClampToBounds(transform.position, boxCollider2D, true);
     	transform.position = clamped;
     }
 

@@ -7,10 +7,6 @@ public class ThrownItem : ThrownObject
 
     Item item => GetComponent<Item>();
 
-    void Start()
-    {
-    }
-
     protected override void ResetValues()
     {
         base.ResetValues();

@@ -130,10 +130,10 @@ namespace Cats
         }
 
         /// <summary>
-        /// Unlocking needs only fish; coins are not checked.
+        /// Unlocking needs the fish and the coins that UnlockCat charges.
         /// </summary>
         public bool CanUnlock() {
-            if (HasEnoughFish()) {
+            if (HasEnoughFish() && HasEnoughGold()) {
                 return true;
             }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Sirenix.OdinInspector;
 
@@ -27,37 +28,11 @@ namespace Cinematics
 		}
 
 		/// <summary>
-		/// Returns the input array unchanged; the index bookkeeping below does not affect the
-		/// result.
+		/// Returns the targets ordered by priority, lowest first; equal priorities keep their order.
 		/// </summary>
 		private Target[] SortTargets(Target[] unsortedTargets)
 		{
-			int[] sortedIndex = new int[unsortedTargets.Length];
-
-			for (int i = 0; i < unsortedTargets.Length; i++)
-			{
-				int index = i;
-
-				for (int j = 0; j < unsortedTargets.Length; j++)
-				{
-					int currentSortedIndex = sortedIndex[j];
-					Target indexTarget = unsortedTargets[index];
-					Target currentSorteTarget = unsortedTargets[currentSortedIndex];
-
-					if (currentSorteTarget == indexTarget) 
-					{
-						sortedIndex[j] = index;
-					}
-					else if (indexTarget.priority < currentSorteTarget.priority) 
-					{
-						int tempIndex = index;
-						index = currentSortedIndex;
-						sortedIndex[j] = tempIndex;
-					}
-				}
-			}
-
-			return unsortedTargets;
+			return unsortedTargets.OrderBy(target => target.priority).ToArray();
 		}
 
 		[Button]

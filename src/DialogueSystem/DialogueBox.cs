@@ -219,6 +219,9 @@ namespace DialogueSystem
         public void Skip()
         {
             dialogueObject.gameObject.SetActive(false);
+            // A line still typing stops here, so its animation never reads the dialogue left behind.
+            StopAllCoroutines();
+            animating = false;
 
             if (currentDialogue.skipDialogue == null)
             {

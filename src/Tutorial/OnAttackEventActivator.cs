@@ -6,6 +6,7 @@ namespace Tutorial {
         public AttackType type; //!< The attack type to detect
 
         public ActionEventHandler OnActionEventHandler;
+        private PlayerAction playerAction;
 
         private void Awake () {
             // The handler is built in Awake so it exists before Start passes it to the player's
@@ -21,9 +22,12 @@ namespace Tutorial {
                 attackEvent.TryActivate();
             }
 
-            // The handler removes itself so the events fire only on the first matching attack; the
-            // player's own subscription is untouched.
-            OnActionEventHandler -= OnAction;
+            // The handler leaves the player's attack events so the events fire only on the first
+            // matching attack.
+            playerAction.OnBasicAttackHandler -= OnActionEventHandler;
+            playerAction.OnChargeAttackHandler -= OnActionEventHandler;
+            playerAction.OnDashAttackHandler -= OnActionEventHandler;
+            playerAction.OnJumpAttackHandler -= OnActionEventHandler;
         }
 
         private void Start () {
@@ -37,6 +41,7 @@ namespace Tutorial {
             // Only the player current at Start is hooked; a later swap does not move the
             // subscription.
             var player = PlayerCharacterContainer.instance.currentPlayer;
+            playerAction = player.playerAction;
             if (type == AttackType.NORMAL) {
                 player.playerAction.OnBasicAttackHandler += OnActionEventHandler;
             }

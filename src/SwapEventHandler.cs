@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when a swap ("resbak") starts.
+/// </summary>
+public delegate void SwapEventHandler();
