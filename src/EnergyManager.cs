@@ -92,9 +92,17 @@ public class EnergyManager : MonoBehaviour
         Save();
     }
 
+    /// <summary>
+    /// Saves the energy and shows it on the energy menu, when one is open.
+    /// </summary>
     void Save()
     {
         DataManager.SaveEnergy(energy);
         DataManager.SaveNextRegenTime(nextRegenTime);
+        EnergySystemMenu menu = FindObjectOfType<EnergySystemMenu>();
+        if (menu != null)
+        {
+            menu.SetEnergyDisplay();
+        }
     }
 }
