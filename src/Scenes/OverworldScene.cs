@@ -40,6 +40,7 @@ namespace Scenes
             AddDailyQuests(canvas);
             AddCats(canvas);
             AddLootJar(canvas);
+            Make.Object("FPS").AddComponent<FPSDisplay>();
         }
 
         /// <summary>
@@ -89,6 +90,10 @@ namespace Scenes
             Make.Text("Question", resetPanel.transform, "DELETE ALL PROGRESS?");
             Make.Button("Confirm", resetPanel.transform, resetButton.ConfirmReset);
             Make.Button("Cancel", resetPanel.transform, () => resetPanel.SetActive(false));
+
+            GameObject tip = Make.Ui("Tip", t);
+            Make.Text("Text", tip.transform, "DRAG THE MAP TO LOOK AROUND");
+            Make.Button("Dismiss", tip.transform, tip.AddComponent<Disabler>().Disable);
         }
 
         static void AddStageScreen(GameAssets assets, Transform canvas)
@@ -406,6 +411,12 @@ namespace Scenes
             entry.claimButton = Make.Button("Claim", t, entry.Claim).gameObject;
             entry.claimedCover = Make.Image("Claimed", t, Make.Sprite("claimed")).gameObject;
             menu.questUIEntry = entry;
+
+            menu.panel.AddComponent<ReferenceRectSizeController>().reference = menu.contentRectTransform;
+            ScrollViewArrowIndicator more = menu.panel.AddComponent<ScrollViewArrowIndicator>();
+            more.referenceContent = menu.contentRectTransform;
+            more.displayObject = Make.Image("More", menu.panel.transform, Make.Sprite("arrow down")).gameObject;
+            more.conditionToShow = new Condition { conditionOperator = Condition.ConditionOperator.GREATER_THAN, value = 0f };
         }
 
         static void AddCats(Transform canvas)

@@ -18,6 +18,7 @@ namespace Scenes
             camera.orthographicSize = 5f;
 
             Transform map = Make.Object("Map").transform;
+            Make.Object("Ground", map).AddComponent<MeshRenderer>().gameObject.AddComponent<SortingLayerSetter>().sortingLayerName = "Background";
             foreach (ChapterInfo chapter in assets.chapters)
             {
                 Transform section = Make.Object("Chapter" + chapter.chapterNumber, map).transform;

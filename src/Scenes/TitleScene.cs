@@ -25,6 +25,7 @@ namespace Scenes
             title.AddComponent<Animator>().runtimeAnimatorController = controller;
 
             Make.Text("Name", OverworldScene.Canvas(), "BEAT 'EM UP");
+            Make.Object("Editor Camera").AddComponent<DestroyOnLoad>();
         }
     }
 }
