@@ -76,18 +76,14 @@ public class CrizyEnemyAction : EnemyAction
         isCharging = false;
         animationController.EndCharge();
 
-        ChargeAttack();
-    }
-
-    public override void OnBeingHit(Transform source, OnHitEffect onHitEffect = null) {
-        // A hit during the charge cancels it, so the interrupt's EndCharge releases no fan.
+        // Called while the release is still pending, it is an interrupt (a hit, knock-up, down
+        // or death), which cancels the fan.
         if (IsInvoking("EndCharge")) {
             CancelInvoke("EndCharge");
-            isCharging = false;
-            animationController.EndCharge();
+            return;
         }
 
-        base.OnBeingHit(source, onHitEffect);
+        ChargeAttack();
     }
 
     public override void ChargeAttack() {

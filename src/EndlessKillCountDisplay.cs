@@ -15,7 +15,7 @@ public class EndlessKillCountDisplay : MonoBehaviour {
     /// Registers the OnCharacterDeath GameEvent
     /// </summary>
     private void RegisterHandler () {
-        // The handler is never removed, so it keeps running after this object is destroyed.
+        // Never removed here: GameEventManager drops it when the next scene loads.
         GameEventManager.OnCharacterDeath += OnCharacterDeath;
     }
 

@@ -213,6 +213,8 @@ public class EnemyAction : CharacterAction
         KnockUp(knockUpDefault, true);
 
         isDead = true;
+        // The death clip replaces an attack clip in play, so its pending hit never lands.
+        animationController.TriggerDeath();
         // The hitbox is switched off so the corpse takes no further hits.
         character.hitBox.gameObject.SetActive(false);
         GameEventManager.OnCharacterDeath.Invoke(character);

@@ -88,6 +88,12 @@ public class EnemyController : MonoBehaviour
     {
         UpdateDecisionTimer();
 
+        // A swapped-out or dead player is no longer fought: the player now in control is.
+        if (targetCharacter != null && PlayerCharacterContainer.instance != null && targetCharacter != PlayerCharacterContainer.instance.currentPlayer)
+        {
+            SetTargetCharacter();
+        }
+
         if (targetCharacter != null)
         {
             if (CanDecide())

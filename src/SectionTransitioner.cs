@@ -21,8 +21,9 @@ public class SectionTransitioner : MonoBehaviour
         {
             Player player = other.GetComponentInParent<Player>();
 
-            // Only a player who currently has control starts the transition.
-            if (player.GetController().hasControl)
+            // Only a player who currently has control starts the transition; other "Player"-tagged
+            // things (Jesterbee's pupae) do not.
+            if (player != null && player.GetController().hasControl)
             {
                 BeginTransition();
             }            

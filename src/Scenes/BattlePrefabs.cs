@@ -59,7 +59,7 @@ namespace Scenes
             barrel = Barrel();
             fadeEffect = Fade();
 
-            crizyFan = Fan("Crizy Fan", 40, 0.5f, 2f, false, 4f, 8f);
+            crizyFan = Fan("Crizy Fan", 40, 0.1f, 2f, false, 4f, 8f);
             crizyTwister = Fan("Crizy Twister", 25, 0.3f, 3f, true, 2f, 3f);
             enemyFan = HomingFan("Enemy Fan", 30, false);
             enemyTwister = HomingFan("Enemy Twister", 20, true);
@@ -250,6 +250,11 @@ namespace Scenes
                 mDownClip = new AnimationClipModifier { clip = Make.Clip(lower + " down", 1.5f) }
             };
             action.actionClips = clips;
+            // Keys the held-item overlay's basis (Paperdoll reads its last digit): holding pose 0.
+            AnimationClip idle = Make.Clip(lower + " idle", 1f);
+            Sprite holdBasis = Make.Sprite("hold 0");
+            idle.SetSprite("Body/Held Item/Hold Basis", holdBasis);
+            clips.pickUpClip.SetSprite("Body/Held Item/Hold Basis", holdBasis);
             action.battleStats = new ActionStats { maxAttackToDown = 4, maxAttackCounter = 3 };
             action.knockUpController = knockUp;
             action.animationController = animation;
@@ -262,7 +267,7 @@ namespace Scenes
             action.chargeReadyEffect.SetActive(false);
 
             animation.action = action;
-            animation.animator = AddAnimator(go, Controller(name, Make.Clip(lower + " idle", 1f),
+            animation.animator = AddAnimator(go, Controller(name, idle,
                 ("attack 0", attacks[0]), ("attack 1", attacks[1]), ("attack 2", attacks[2]),
                 ("jump attack", clips.jumpAttackClip), ("dash attack", clips.dashAttackClip), ("charge attack", chargeAttack),
                 ("charge", Make.Clip(lower + " charge", 0.5f)), ("special attack", special), ("end special attack", endSpecial),
@@ -329,6 +334,7 @@ namespace Scenes
             Enemy enemy = EnemyBase<RobotAction>("Robot", WeaknessTriangle.Element.TECH, 120, 8, false);
             EnemyAction action = (EnemyAction)enemy.action;
             enemy.overriddingOnHitEffect = sparksEffect;
+            action.battleStats.maxAttackToDown = 4;
             AnimationClip start = Make.Clip("robot special start", 0.3f, Make.Event(0.25f, "DoAttack", action.specialAttackHitValues));
             AnimationClip end = Make.Clip("robot special end", 0.3f);
             action.specialAttackAnimation = Segments(start, Make.Clip("robot special loop", 0.8f), end);
@@ -342,6 +348,7 @@ namespace Scenes
             TankyAction action = (TankyAction)enemy.action;
             action.specialAttackHitValues = Hit("Tanky Stomp", 150, 3f, 1.4f, 0f, AttackType.NORMAL, true);
             action.knockUpCurve = blastCurve;
+            action.battleStats.maxAttackToDown = 5;
             action.blockClip = Make.Clip("tanky block", 0.5f);
             AnimationClip start = Make.Clip("tanky special start", 0.6f, Make.Event(0.5f, "DoAttack", action.specialAttackHitValues));
             AnimationClip end = Make.Clip("tanky special end", 0.3f);
@@ -372,7 +379,7 @@ namespace Scenes
             Enemy enemy = EnemyBase<JesterbeeEnemyAction>("Jesterbee Enemy", WeaknessTriangle.Element.TECH, 100, 7, false);
             JesterbeeEnemyAction action = (JesterbeeEnemyAction)enemy.action;
             action.pupa = PupaTemplate("Enemy Pupa", enemy.transform, enemy, false, tanky);
-            action.specialAttackHitValues = Hit("Jesterbee Spin", 80, 2.4f, 1.2f, 0f, AttackType.NORMAL, true);
+            action.specialAttackHitValues = Hit("Jesterbee Spin", 80, 4.4f, 1.2f, 0f, AttackType.NORMAL, true);
             AnimationClip charge = Make.Clip("jesterbee enemy lay", 0.6f, Make.Event(0.3f, "LayPupa"));
             AnimationClip spin = Make.Clip("jesterbee enemy spin", 1.5f, Make.Event(0.3f, "DoAttack", action.specialAttackHitValues),
                 Make.Event(0.8f, "DoAttack", action.specialAttackHitValues), Make.Event(1.3f, "DoAttack", action.specialAttackHitValues));
@@ -711,7 +718,8 @@ namespace Scenes
         GameObject CoinPrefab()
         {
             GameObject root = EngineHost.CreatePrefab("Coin");
-            GameObject flying = Make.Object("Coin Object", root.transform);
+            // Starts at body height: the coin is collectable only once it has fallen low.
+            GameObject flying = Make.Object("Coin Object", root.transform, new Vector3(0f, 0.6f, 0f));
             flying.AddComponent<SpriteRenderer>().sprite = Make.Sprite("coin");
             FakeForce force = flying.AddComponent<FakeForce>();
             force.bouncyness = 0.4f;
@@ -774,7 +782,7 @@ namespace Scenes
         static RuntimeAnimatorController ItemController(string name)
         {
             string lower = name.ToLower();
-            return Controller(name, null, ("throw item", Make.Clip(lower + " spin", 0.5f)),
+            return Controller(name, null, ("throw item", Make.Clip(lower + " spin", 0.5f, Make.Event(0.5f, "CheckItemDurability"))),
                 ("drop item", Make.Clip(lower + " drop", 0.3f, Make.Event(0.3f, "CheckItemDurability"))),
                 ("destroy item", Make.Clip(lower + " break", 0.3f, Make.Event(0.3f, "CheckItemDurability"))));
         }

@@ -45,7 +45,9 @@ namespace Scenes
             StageInfo.Difficulty difficulty = GameManager.instance != null ? GameManager.instance.stageDifficulty : StageInfo.Difficulty.EASY;
             StageLevelInfo levelInfo = stage.GetLevelInfoOfDifficulty(difficulty);
             Stage stageScript = Common(assets, stage, out _);
+            // The scene's own inspector copy: the saved completion is only in the selected StageInfo.
             stageScript.stageLevelInfo = levelInfo;
+            stageScript.stageLevelInfo.completed = false;
 
             BattlePrefabs prefabs = assets.prefabs;
             Character[][][] plan = Plan(prefabs, stage.chapterNumber, stage.stageNumber);
@@ -134,6 +136,11 @@ namespace Scenes
             combo.txtComboCount = Make.Text("Count", combo.animationObject.transform, "0");
             combo.txtComboText = Make.Text("Combo Text", combo.animationObject.transform, "COMBO");
             combo.animationObject.SetActive(false);
+
+            TouchVisualizer touches = Make.Ui("Touch Visualizer", screen.transform).AddComponent<TouchVisualizer>();
+            touches.pressErrorImage = Make.Image("Press Error", touches.transform, Make.Sprite("touch circle")).transform;
+            touches.maxAnchorImage = Make.Image("Max Anchor", touches.transform, Make.Sprite("touch circle")).transform;
+            touches.refCam = Camera.main;
         }
 
         static RectTransform Vitals(string name, Transform parent, int index, Vector2 position, float scale)
@@ -165,7 +172,8 @@ namespace Scenes
         }
 
         /// <summary>
-        /// What every battle scene holds: GameManager (for a scene played on its own), managers,
+        /// What every battle scene holds: GameManager and DailyQuestManager (for a scene played on
+        /// its own; kept ones from earlier scenes win), managers,
         /// camera, music, player container, swap and combo managers, the Stage, the Go signal and
         /// victory screen, the items spawner and the scene loader adding the HUD and game over.
         /// </summary>
@@ -174,6 +182,7 @@ namespace Scenes
             GameManager gameManager = Make.Object("Game Manager").AddComponent<GameManager>();
             gameManager.selectedStageInfo = stage;
             gameManager.selectedCharactersData = new[] { assets.characters[0], assets.characters[1] };
+            Managers.AddDailyQuests(assets);
             Managers.Add(assets, Make.Object("Managers").transform);
 
             GameObject cameraObject = Make.Object("Main Camera", null, new Vector3(0f, 0f, -10f));
@@ -183,6 +192,13 @@ namespace Scenes
             CameraBoundsController cameraBounds = cameraObject.AddComponent<CameraBoundsController>();
             cameraBounds.cam = camera;
             cameraBounds.maxDistanceFromTarget = new Vector2(3f, 2f);
+
+            ScrollingSpriteController background = Make.Object("Background", null, new Vector3(0f, 2.7f, 0f)).AddComponent<ScrollingSpriteController>();
+            background.spriteRenderer = Make.SpriteRenderer("Sky", background.transform);
+            background.minTileSize = new Vector2(20f, 5.4f);
+            background.maxTileSize = new Vector2(22f, 5.4f);
+            background.tilingSpeed = new Vector2(0.2f, 0f);
+            background.loopType = ScrollingSpriteController.LoopType.CONTINUOUS;
 
             GameObject music = Make.Object("Music");
             music.tag = "bgm";

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DialogueSystem;
 using Tutorial;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Make = Scenes.Build;
 
@@ -31,6 +32,17 @@ namespace Scenes
         public static void Build(GameAssets assets, Transform stageRoot)
         {
             Box();
+            // The kept box leaves with the stage: the next scene that replaces it hides an open line.
+            bool stageLoaded = false;
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> leave = null;
+            leave = (scene, mode) =>
+            {
+                if (mode != LoadSceneMode.Single) { return; }
+                if (!stageLoaded) { stageLoaded = true; return; }
+                SceneManager.sceneLoaded -= leave;
+                DialogueBox.Hide();
+            };
+            SceneManager.sceneLoaded += leave;
             if (DailyQuestManager.instance == null)
             {
                 DailyQuestManager quests = Make.Object("Daily Quests").AddComponent<DailyQuestManager>();

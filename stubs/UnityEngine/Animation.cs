@@ -35,6 +35,12 @@ namespace UnityEngine
             while (i > 0 && m_Events[i - 1].time > evt.time) i--;
             m_Events.Insert(i, evt);
         }
+
+        internal readonly List<KeyValuePair<string, Sprite>> spriteKeys = new List<KeyValuePair<string, Sprite>>();
+
+        /// <summary>Stand-in for a sprite keyframe: when the clip starts, the SpriteRenderer at that path under the
+        /// Animator shows the sprite (Unity's clips key sprites through the editor only).</summary>
+        public void SetSprite(string childPath, Sprite sprite) => spriteKeys.Add(new KeyValuePair<string, Sprite>(childPath, sprite));
     }
 
     public class RuntimeAnimatorController : Object
@@ -105,6 +111,13 @@ namespace UnityEngine
             currentIsEntry = entry;
             clipTime = 0f;
             lastTime = -1f;
+            if (clip == null) return;
+            foreach (KeyValuePair<string, Sprite> key in clip.spriteKeys)
+            {
+                Transform target = transform.Find(key.Key);
+                SpriteRenderer renderer = target != null ? target.GetComponent<SpriteRenderer>() : null;
+                if (renderer != null) renderer.sprite = key.Value;
+            }
         }
 
         internal static void UpdateAll(float deltaTime)
