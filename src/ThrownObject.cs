@@ -178,11 +178,12 @@ public class ThrownObject : MonoBehaviour
 
     /// <summary>
     /// Fields are set before ResetValues, and ResetValues runs before exemptedHitBox is added,
-    /// because it replaces the collided set.
+    /// because it replaces the collided set. Inactive objects are searched too: a SecondHandSmoke
+    /// waits hidden between throws and its ResetValues shows it.
     /// </summary>
     public static bool TryThrow(GameObject nGameObject, Direction2D throwDirection, Character thrower, HitBox exemptedHitBox = null)
     {
-        var throwObject = nGameObject.GetComponentInChildren<ThrownObject>();
+        var throwObject = nGameObject.GetComponentInChildren<ThrownObject>(true);
         if (throwObject != null)
         {
             throwObject.throwerCharacter = thrower;

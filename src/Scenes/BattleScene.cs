@@ -18,7 +18,7 @@ namespace Scenes
     /// (0, -2), screen (960, 340). Clearing it opens area 2 (x 9 to 29.6): a Siga at (20, -2), a
     /// bottle at (12, -3.5), a jar at (14, -1), a healing item at (26, -3.5); clearing it shows GO
     /// and the exit at x 27.6 to 29.6. Section 2 (x -9.6 to 9.6): the player at (-5, -2), a Siga at
-    /// (2, -2), a barrel at (-1, -3.8).
+    /// (2, -2), a barrel at (0.5, -2).
     /// Other stages use the same layout with more enemies; endless: the player at (0, -2) in one
     /// area (x -9.6 to 9.6), enemies walking in from 2 units past its sides.
     /// Played on its own, a battle scene's GameManager selects the first two characters (Crizy,
@@ -69,7 +69,7 @@ namespace Scenes
             Place(prefabs.bottle, props, new Vector3(x - 8f, -3.5f, 0f));
             Place(prefabs.jar, props, new Vector3(x - 6f, -1f, 0f));
             Place(prefabs.healingItem, props, new Vector3(x + 6f, -3.5f, 0f));
-            Place(prefabs.barrel, sections[sections.Length - 1].areas[0].transform, new Vector3(-1f, -3.8f, 0f));
+            Place(prefabs.barrel, sections[sections.Length - 1].areas[0].transform, new Vector3(0.5f, -2f, 0f));
 
             if (stage.chapterNumber == 1 && stage.stageNumber == 1)
             {

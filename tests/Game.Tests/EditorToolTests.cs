@@ -59,6 +59,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DebugToolsWalkThePlayerOnKeyOneAndKnockItUpAlongTheCurve()
+        {
+            DataManager.SaveVariable(new Tutorial.Variable { name = Scenes.FirstStageTutorial.DoneVariable, value = "done" });
+            Load("Stage 1-1");
+            EngineHost.Frames(2);
+            Player player = PlayerCharacterContainer.instance.currentPlayer;
+            float startX = player.transform.position.x;
+
+            TargetMovementDestinationSetter setter = Add<TargetMovementDestinationSetter>("Destination Setter");
+            setter.controlledMovement = player.movement;
+            setter.targetPoint = new GameObject("Point").transform;
+            setter.targetPoint.position = player.transform.position + new Vector3(2, 0, 0);
+            EngineHost.PressKey(KeyCode.Alpha1);
+            EngineHost.Wait(2);
+            Assert.Equal(startX + 2, player.transform.position.x, 1);
+
+            BezeirCurveTester tester = Add<BezeirCurveTester>("Curve Tester");
+            tester.action = player.playerAction;
+            tester.points = new Transform[3];
+            for (int i = 0; i < 3; i++)
+            {
+                tester.points[i] = new GameObject("Point" + i).transform;
+                tester.points[i].position = new Vector3(i, i == 1 ? 2 : 0, 0);
+            }
+            tester.curve = new BezeirCurve { data = ScriptableObject.CreateInstance<BezeirCurvePointsData>(), knockUpDuration = 0.5f };
+            tester.speed = 2;
+            EngineHost.Frame();
+            tester.Play();
+            EngineHost.Frames(2);
+            Assert.True(player.movement.isAirborne);
+            EngineHost.Wait(1);
+            Assert.Equal(2f, tester.transform.position.x, 1);
+        }
+
+        [Fact]
         public void JsonTesterRoundTripsThroughJsonUtility()
         {
             JsonTester writer = Add<JsonTester>("Writer");

@@ -78,7 +78,10 @@ namespace Game.Tests
             Assert.Same(bottle, player.item);
             Assert.False(bottle.gameObject.activeSelf);
             Assert.Same(player.itemHoldPoint, bottle.transform.parent);
+            EngineHost.Frame();
+            // The bottle itself is hidden; the character's Paperdoll overlay draws it in hand.
             Assert.DoesNotContain("Bottle: Sprite", EngineHost.DescribeScreen());
+            Assert.Contains("Player/Body/Held Item: Sprite held item 0", EngineHost.DescribeScreen());
 
             EngineHost.Wait(0.5f);
             Tap();
@@ -125,10 +128,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AThrownSigaFliesAndHitsTheSigaInItsWayOnce()
+        public void AThrownSigaFliesAndHitsEachBoxInItsWayOnce()
         {
             LoadStage();
             Enemy second = Bring<Enemy>(2f, -2f);
+            Breakable jar = Bring<Breakable>(0f, -2f);
             siga.transform.position = new Vector3(-3.5f, -2f, 0f);
             EngineHost.Frame();
             // No grab reaches a throw in src (CharacterAction.canGrab is false): the throw is the
@@ -145,11 +149,12 @@ namespace Game.Tests
             EngineHost.Wait(0.6f);
 
             Assert.InRange(siga.transform.position.x, 2.3f, 2.6f);
+            Assert.False(thrown.enabled);
+            // The jar counts the player's hit once though it overlapped for many frames.
+            Assert.Equal(2, jar.hitCounts);
             Assert.Equal(hp1, siga.hpVital.current);
             Assert.Equal(hp2 - player.GetDamage(thrown.hitValues.powerPercentage), second.hpVital.current);
-            Assert.False(thrown.enabled);
         }
-
 
         [Fact]
         public void AThrowStopsAtAnObstacle()
@@ -175,9 +180,9 @@ namespace Game.Tests
             Bring<Item>(-4f, -2f);
             Paperdoll paperdoll = player.GetComponentInChildren<Paperdoll>();
             Tap();
-            Assert.True(player.hasItem);
+            EngineHost.Frame();
+            Assert.Same(paperdoll.sprites[0], paperdoll.spriteRenderer.sprite);
 
-            // The character's clips key the basis sprite in Unity; the stand-in has no sprite keys.
             paperdoll.stateBasisRenderer.sprite = new Sprite { name = "hold 1" };
             EngineHost.Frame();
             Assert.Same(paperdoll.sprites[1], paperdoll.spriteRenderer.sprite);
@@ -411,6 +416,33 @@ namespace Game.Tests
             EngineHost.Wait(pupa.activationTime);
             Assert.True(pupa == null);
             Assert.Equal(tankies, Object.FindObjectsOfType<TankyAction>().Length);
+        }
+
+        [Fact]
+        public void TheCrizyEnemysFanKeepsItsSpeedTurnsTowardThePlayerAtItsRateAndEnds()
+        {
+            LoadStage("Stage 1-2");
+            SendAreaEnemiesAway();
+            Bring<CrizyEnemyAction>(-1.5f, -2f, 1, 0);
+            CrizyFanHoming fan = null;
+            for (int i = 0; i < 600 && fan == null; i++)
+            {
+                EngineHost.Frame();
+                fan = Object.FindObjectOfType<CrizyFanHoming>();
+            }
+            Assert.Same(player.transform, fan.target);
+            float angle = fan.currentAngle;
+
+            // The player is now higher: the fan's heading turns up toward it, no faster than its rate.
+            player.SetNewPosition(player.transform.position + new Vector3(0f, 1.5f, 0f));
+            EngineHost.Wait(0.5f);
+            Assert.True(fan.rb.velocity.y > 0f);
+            Assert.Equal(fan.speed, fan.rb.velocity.magnitude, 2);
+            float turned = Mathf.Abs(((fan.currentAngle - angle) % 360f + 540f) % 360f - 180f);
+            Assert.InRange(turned, 1f, fan.rotationSpeed * 0.55f);
+
+            EngineHost.Wait(fan.timeToLive);
+            Assert.True(fan == null);
         }
     }
 }

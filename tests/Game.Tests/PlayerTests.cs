@@ -199,6 +199,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LuwansChargeAttackThrowsHerSmokeAtTheSiga()
+        {
+            LoadStage(Luwan, Crizy);
+            WalkUpToSiga();
+            EngineHost.TouchDown(0, 500f, 300f);
+            EngineHost.Wait(0.8f);
+            EngineHost.TouchUp(0);
+            EngineHost.Wait(0.2f);
+            Assert.Contains("Luwan(Clone)/Second Hand Smoke", EngineHost.DescribeScreen());
+            EngineHost.Wait(0.5f);
+            Assert.True(Siga.hpVital.current < 60);
+        }
+
+        [Fact]
         public void AnEnemyCrizysFanThrownLeftFacesLeft()
         {
             LoadStage();

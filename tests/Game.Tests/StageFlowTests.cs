@@ -136,12 +136,19 @@ namespace Game.Tests
             SwapManager.instace.Swap(true);
             EngineHost.Wait(1f);
             Walk(300f, -120f, 10f);
-            Assert.True(Current.transform.position.x > TheStage.sections[0].transitioner.GetComponent<Collider2D>().bounds.min.x, Current.name + " " + Current.transform.position);
-            Current.GetComponent<JesterbeeAction>().LayPupa();
-            Walk(-300f, 0f, 1f);
+            Collider2D exit = TheStage.sections[0].transitioner.GetComponent<Collider2D>();
+            Assert.True(Current.transform.position.x > exit.bounds.min.x);
 
-            Defeat(Objective(0, 1));
-            EngineHost.Frames(30);
+            Walk(-300f, 0f, 0.8f);
+
+            Character siga = Objective(0, 1);
+            siga.hpVital.Consume(siga.hpVital.current);
+            Current.GetComponent<JesterbeeAction>().LayPupa();
+            Walk(-300f, 0f, 0.45f);
+            Assert.True(siga.gameObject.activeSelf);
+
+            Defeat(siga);
+            EngineHost.Frames(60);
             Assert.True(Shown("Stage UI/Go Signal/Go"));
             Assert.True(TheStage.sections[0].gameObject.activeSelf);
         }
