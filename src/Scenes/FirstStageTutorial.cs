@@ -43,13 +43,6 @@ namespace Scenes
                 DialogueBox.Hide();
             };
             SceneManager.sceneLoaded += leave;
-            if (DailyQuestManager.instance == null)
-            {
-                DailyQuestManager quests = Make.Object("Daily Quests").AddComponent<DailyQuestManager>();
-                quests.availableQuests = assets.dailyQuests;
-                quests.questRosters = assets.questRoster;
-                quests.bonusQuest = assets.bonusQuest;
-            }
 
             ConditionState firstPlay = ScriptableObject.CreateInstance<ConditionState>();
             firstPlay.name = "First Play";

@@ -8,7 +8,8 @@ namespace Game.Tests
     /// Items, thrown objects, projectiles, consumables, breakables and obstacles in the battle
     /// scenes, played by touch on a save whose first-stage tutorial is done. Stage 1-1 (layout in
     /// BattleScene.cs): Crizy at (-5, -2) facing right, a Siga at (0, -2); area 2 (opened by the
-    /// first kill) holds a bottle, a jar and a healing item, which tests move into area 1 to reach.
+    /// first kill) holds a bottle, a jar and a healing item, which tests move into area 1 to reach;
+    /// the enemies with projectiles are brought the same way from later areas of other stages.
     /// </summary>
     public class ItemTests : GameTest
     {
@@ -121,7 +122,7 @@ namespace Game.Tests
             // Both Sigas stand in its way; a throw that is not AOE hits the first box only.
             Assert.Equal(1, (siga.hpVital.current < hp1 ? 1 : 0) + (second.hpVital.current < hp2 ? 1 : 0));
             Assert.Equal(0f, bottle.durability);
-            // "destroy item" plays instead of the drop and its CheckItemDurability removes it.
+            // The throw's spin clip ends with CheckItemDurability, which removes a spent item.
             EngineHost.Wait(0.5f);
             Assert.True(bottle == null);
             Assert.DoesNotContain("Bottle: Sprite", EngineHost.DescribeScreen());
@@ -160,7 +161,7 @@ namespace Game.Tests
         public void AThrowStopsAtAnObstacle()
         {
             LoadStage();
-            StageObstacle barrel = Bring<StageObstacle>(-1.5f, -2f, 1, 0);
+            Bring<StageObstacle>(-1.5f, -2f, 1, 0);
             Item bottle = Bring<Item>(-4f, -2f);
 
             Tap();
@@ -296,7 +297,6 @@ namespace Game.Tests
         {
             LoadStage();
             ItemsSpawner spawner = Object.FindObjectOfType<ItemsSpawner>();
-            int placed = Object.FindObjectsOfType<Item>().Length;
             Enemy template = Object.Instantiate(siga);
             template.gameObject.SetActive(false);
 
@@ -386,7 +386,6 @@ namespace Game.Tests
             Assert.True(barrel.velocity.x == 0f);
             Assert.Equal(-9.6f + 0.4f, barrel.transform.position.x, 2);
         }
-
 
         [Fact]
         public void ThePlayersHitsBreakAnEnemyPupaBeforeItHatches()
