@@ -11,7 +11,8 @@ namespace Game.Tests
     /// <summary>
     /// Each test gets an emptied save folder (one per test run: DataManager keeps its paths for the
     /// whole run, as the game does), an empty engine with the game's scenes registered as the host
-    /// registers them, and fails when the game printed an error.
+    /// registers them, a fixed random seed (the enemies' choices do not depend on the tests run
+    /// before), and fails when the game printed an error.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -23,6 +24,7 @@ namespace Game.Tests
             if (Directory.Exists(dataPath)) { Directory.Delete(dataPath, true); }
             Directory.CreateDirectory(dataPath);
             EngineHost.Reset();
+            UnityEngine.Random.InitState(1);
             Scenes.GameScenes.Register();
         }
 
