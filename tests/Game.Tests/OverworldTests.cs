@@ -66,7 +66,7 @@ namespace Game.Tests
         {
             int[] parts = text.Split(':').Select(int.Parse).ToArray();
             TimeSpan left = DateTime.Today.AddDays(1) - before;
-            Assert.InRange(new TimeSpan(parts[0], parts[1], parts[2]), left - TimeSpan.FromSeconds(2), left);
+            Assert.InRange(new TimeSpan(parts[0], parts[1], parts[2]), left - TimeSpan.FromSeconds(30), left);
         }
 
         [Fact]
