@@ -200,11 +200,7 @@ namespace Scenes
             background.tilingSpeed = new Vector2(0.2f, 0f);
             background.loopType = ScrollingSpriteController.LoopType.CONTINUOUS;
 
-            GameObject music = Make.Object("Music");
-            music.tag = "bgm";
-            AudioSource source = music.AddComponent<AudioSource>();
-            source.clip = Make.Sound("battle theme", 90f);
-            source.loop = true;
+            Make.Music("battle theme", 90f);
 
             Make.Object("Player Character Container").AddComponent<PlayerCharacterContainer>();
             Make.Object("Swap Manager").AddComponent<SwapManager>();

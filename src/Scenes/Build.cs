@@ -84,6 +84,16 @@ namespace Scenes
             return AudioClip.Create(name, Mathf.RoundToInt(length * 44100), 1, 44100, false);
         }
 
+        /// <summary>The scene's music: a looping AudioSource on an object tagged "bgm", which the fades look up.</summary>
+        public static void Music(string clipName, float length)
+        {
+            GameObject music = Object("Music");
+            music.tag = "bgm";
+            AudioSource source = music.AddComponent<AudioSource>();
+            source.clip = Sound(clipName, length);
+            source.loop = true;
+        }
+
         /// <summary>An animation clip of that length with its events.</summary>
         public static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
         {

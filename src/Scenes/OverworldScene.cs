@@ -23,11 +23,7 @@ namespace Scenes
             Managers.Add(assets, managers);
             Make.Object("Characters", managers).AddComponent<CharacterManager>().characters = assets.characters;
 
-            GameObject music = Make.Object("Music");
-            music.tag = "bgm";
-            AudioSource source = music.AddComponent<AudioSource>();
-            source.clip = Make.Sound("overworld theme", 60f);
-            source.loop = true;
+            Make.Music("overworld theme", 60f);
 
             Make.Object("Stage Select").AddComponent<StageSelectMenu>();
 

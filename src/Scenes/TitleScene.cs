@@ -12,11 +12,7 @@ namespace Scenes
         {
             Managers.AddKept(assets);
 
-            GameObject music = Make.Object("Music");
-            music.tag = "bgm";
-            AudioSource source = music.AddComponent<AudioSource>();
-            source.clip = Make.Sound("title theme", 60f);
-            source.loop = true;
+            Make.Music("title theme", 60f);
 
             GameObject title = Make.Object("Title");
             title.AddComponent<TitleScreenManager>();
