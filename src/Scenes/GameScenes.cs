@@ -26,6 +26,11 @@ namespace Scenes
             }
             EngineHost.RegisterScene(BattleScene.EndlessSceneName, () => BattleScene.BuildEndless(assets));
             EngineHost.RegisterResource("Fade Effect", assets.prefabs.fadeEffect);
+            WeaknessTriangle triangle = ScriptableObject.CreateInstance<WeaknessTriangle>();
+            triangle.powerIcon = Build.Sprite("power");
+            triangle.speedIcon = Build.Sprite("speed");
+            triangle.techIcon = Build.Sprite("tech");
+            EngineHost.RegisterResource(WeaknessTriangle.RESOURCE_PATH, triangle);
         }
     }
 }
