@@ -224,8 +224,8 @@ public class CharacterScreenManager : MonoBehaviour
         var atkGrowthCurve = player.attackStatGrowth;
 
         int currentLevel = selectedCharacterData.currentLevel;
-        // Must match the cap limit of 30 in CanCapUp. The increment is shown only while level+1 is
-        // below 30, so at level 29 no "+" appears.
+        // Must match the cap limit of 30 in CanCapUp. The increment is shown while level+1 is at
+        // most 30, so up to level 29.
         int maxLevel = 30;
 
         string incrementAtkStat = string.Empty;

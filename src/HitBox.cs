@@ -26,9 +26,10 @@ public class HitBox : MonoBehaviour
     {
         get
         {
-            // Kept once found: a dead character's box is switched off, and inactive objects are
-            // not searched.
-            if (cachedCharacter == null)
+            // Kept once found, as a serialized reference is: a dead character's box is switched
+            // off, inactive objects are not searched, and a destroyed character still answers
+            // (it cannot be hit).
+            if (ReferenceEquals(cachedCharacter, null))
             {
                 cachedCharacter = GetComponentInParent<Character>();
             }

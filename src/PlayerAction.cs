@@ -124,7 +124,7 @@ public class PlayerAction : CharacterAction
 
     public virtual bool CanCharge()
     {
-        return !IsBusy() && !IsAirborne() && !isCharging && !character.hasItem;
+        return !IsBusy() && !IsAirborne() && !isCharging && !character.hasItem && IsMoveAvailable(UnlockablePlayerMovesName.CHARGE_ATTACK);
     }
 
     /// <summary>
@@ -132,12 +132,12 @@ public class PlayerAction : CharacterAction
     /// </summary>
     public virtual bool CanDash()
     {
-        return !IsBusy();
+        return !IsBusy() && IsMoveAvailable(UnlockablePlayerMovesName.DASH_ATTACK);
     }
 
     public bool CanDodgeRoll()
     {
-        return !IsBusy() && !IsAirborne() && !isCharging;
+        return !IsBusy() && !IsAirborne() && !isCharging && IsMoveAvailable(UnlockablePlayerMovesName.DODGE_ROLL);
     }
 
     public virtual bool CanJump()
@@ -147,12 +147,22 @@ public class PlayerAction : CharacterAction
 
     public virtual bool CanJumpAttack()
     {
-        return !IsBusy() && !IsAirborne() && !character.hasItem;
+        return !IsBusy() && !IsAirborne() && !character.hasItem && IsMoveAvailable(UnlockablePlayerMovesName.JUMP_ATTACK);
     }
 
     public bool CanSwap()
     {
-        return !IsBusy() && !IsAirborne();
+        return !IsBusy() && !IsAirborne() && IsMoveAvailable(UnlockablePlayerMovesName.SWAP);
+    }
+
+    /// <summary>
+    /// False for a move that the character's data lists as unlockable, until it is unlocked.
+    /// </summary>
+    protected bool IsMoveAvailable(UnlockablePlayerMovesName moveName)
+    {
+        return unlockableMoves == null || unlockableMoves.moves == null
+            || !System.Array.Exists(unlockableMoves.moves, move => move != null && move.moveName == moveName)
+            || unlockableMoves.IsMoveUnlocked(moveName);
     }
 
     /// <summary>

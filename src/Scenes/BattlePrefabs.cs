@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Animations;
 using Make = Scenes.Build;
 
 namespace Scenes
@@ -284,7 +285,11 @@ namespace Scenes
             controller.jumpEnabled = controller.chargeEnabled = controller.dashAttackEnabled = controller.dashEnabled = true;
             controller.moveEnabled = controller.attackEnabled = controller.resbakEnabled = true;
 
-            GameObject arrowBase = Make.Object("Direction Arrow", go.transform);
+            // Beside the player, not under it, so the player's flip does not mirror it; it follows the player.
+            GameObject arrowBase = Make.Object("Direction Arrow", root.transform);
+            PositionConstraint follow = arrowBase.AddComponent<PositionConstraint>();
+            follow.AddSource(new ConstraintSource { sourceTransform = go.transform, weight = 1f });
+            follow.constraintActive = true;
             DirectionArrow arrow = arrowBase.AddComponent<DirectionArrow>();
             arrow.arrowBaseTransform = arrowBase.transform;
             arrow.arrowTransform = Make.SpriteRenderer("Arrow", arrowBase.transform).transform;

@@ -75,6 +75,13 @@ namespace Scenes
             {
                 FirstStageTutorial.Build(assets, stageScript.transform);
             }
+            else if (stage.chapterNumber == 1 && stage.stageNumber == 2)
+            {
+                // The debug hotkey: key 1 walks the first Siga 3 units to the right.
+                TargetMovementDestinationSetter setter = Make.Object("Destination Setter", stageScript.transform).AddComponent<TargetMovementDestinationSetter>();
+                setter.controlledMovement = firstAreas[0].objectives[0].GetComponent<CharacterMovement>();
+                setter.targetPoint = Make.Object("Destination Point", setter.transform, new Vector3(3f, -2f, 0f)).transform;
+            }
         }
 
         public static void BuildEndless(GameAssets assets)

@@ -152,7 +152,7 @@ namespace Scenes
             stopPlayer.usesPlayer = true;
             stopPlayer.setAble = false;
             MoveUnlockEvent unlockMove = Event<MoveUnlockEvent>("Unlock Dash Attack", events, gate);
-            unlockMove.moveData = Move(assets.characters[0], UnlockablePlayerMovesName.DASH_ATTACK, "Crizy Dash Attack");
+            unlockMove.moveData = assets.characters[0].unlockableMoves.moves[0];
             CharacterUnlocker unlockCharacter = Event<CharacterUnlocker>("Unlock Jesterbee", events, gate);
             unlockCharacter.unlockedData = assets.characters[1];
             DailyQuestUnlocker unlockQuest = Event<DailyQuestUnlocker>("Unlock Quest", events, gate);
@@ -243,25 +243,6 @@ namespace Scenes
             activator.onTriggerEnter2DEvent = new Tutorial.EventTrigger { triggerTags = new List<string>(), events = new Tutorial.Event[0] };
             activator.onTriggerExit2DEvent = new Tutorial.EventTrigger { triggerTags = new List<string>(), events = new Tutorial.Event[0] };
             return activator;
-        }
-
-        /// <summary>The character's move of that name; a move asset of its own when the character lists none.</summary>
-        static UnlockablePlayerMoveData Move(CharacterSelectData character, UnlockablePlayerMovesName moveName, string assetName)
-        {
-            if (character.unlockableMoves != null && character.unlockableMoves.moves != null)
-            {
-                foreach (UnlockablePlayerMoveData listed in character.unlockableMoves.moves)
-                {
-                    if (listed != null && listed.moveName == moveName)
-                    {
-                        return listed;
-                    }
-                }
-            }
-            UnlockablePlayerMoveData move = ScriptableObject.CreateInstance<UnlockablePlayerMoveData>();
-            move.name = assetName;
-            move.moveName = moveName;
-            return move;
         }
     }
 }

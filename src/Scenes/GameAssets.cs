@@ -91,6 +91,10 @@ namespace Scenes
                 Character("Mayor", prefabs.mayor, 30, 2000)
             };
             characters[0].isLocked = false;
+            UnlockablePlayerMoveData dashAttack = ScriptableObject.CreateInstance<UnlockablePlayerMoveData>();
+            dashAttack.name = "Crizy Dash Attack";
+            dashAttack.moveName = UnlockablePlayerMovesName.DASH_ATTACK;
+            characters[0].unlockableMoves = new UnlockablePlayerMoves { moves = new[] { dashAttack } };
 
             chapters = new[]
             {

@@ -263,6 +263,14 @@ namespace Scenes
             notifButton.onClick.AddListener(notif.Hide);
             screen.notifAnimator = notif.notifAnimator;
             screen.notifText = Make.Text("Text", notifButton.transform);
+            // The notice's text shows while "visible" is on.
+            AnimationClip hidden = Make.Clip("notif hidden", 0f);
+            hidden.SetActive("Text", false);
+            AnimationClip shown = Make.Clip("notif shown", 0.3f);
+            shown.SetActive("Text", true);
+            RuntimeAnimatorController notifController = new RuntimeAnimatorController { name = "Notif", entryClip = hidden };
+            notifController.AddBoolState("visible", shown);
+            notif.notifAnimator.runtimeAnimatorController = notifController;
 
             GameObject effect = Hidden(Make.Image("LevelUpFx", p, Make.Sprite("level up")).gameObject);
             TimedDestroyer destroyer = effect.AddComponent<TimedDestroyer>();

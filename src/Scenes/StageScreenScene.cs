@@ -22,6 +22,9 @@ namespace Scenes
             foreach (ChapterInfo chapter in assets.chapters)
             {
                 Transform section = Make.Object("Chapter" + chapter.chapterNumber, map).transform;
+                // A locked chapter's pins are not on the map until the chapter is unlocked.
+                chapter.LoadChapterInfo();
+                section.gameObject.SetActive(chapter.unlocked);
                 StageButtonManager pins = section.gameObject.AddComponent<StageButtonManager>();
                 pins.stageButtons = new StageButton[chapter.stages.Length];
                 for (int i = 0; i < chapter.stages.Length; i++)

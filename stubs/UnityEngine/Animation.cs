@@ -1,8 +1,10 @@
-// A plain stand-in for the Unity engine (not Unity itself): animation clips, controllers and the Animator.
+// A plain stand-in for the Unity engine (not Unity itself): animation clips, controllers, the Animator and the
+// position constraint.
 // A controller has an entry clip (played, once, whenever the Animator is enabled) and states: clips bound to triggers.
 // Setting a bound trigger plays its clip from the start for its length (interrupting the current one), then the entry
-// clip plays again. Each AnimationEvent of the playing clip is sent at its time (scaled time) to the scripts on the
-// Animator's object that have a method of that name.
+// clip plays again. A clip bound to a bool plays when the bool turns on and holds its end; when the bool turns off the
+// entry clip plays again. Each AnimationEvent of the playing clip is sent at its time (scaled time) to the scripts on
+// the Animator's object that have a method of that name.
 using System;
 using System.Collections.Generic;
 
@@ -41,6 +43,11 @@ namespace UnityEngine
         /// <summary>Stand-in for a sprite keyframe: when the clip starts, the SpriteRenderer at that path under the
         /// Animator shows the sprite (Unity's clips key sprites through the editor only).</summary>
         public void SetSprite(string childPath, Sprite sprite) => spriteKeys.Add(new KeyValuePair<string, Sprite>(childPath, sprite));
+
+        internal readonly List<KeyValuePair<string, bool>> activeKeys = new List<KeyValuePair<string, bool>>();
+
+        /// <summary>Stand-in for an active-state keyframe: when the clip starts, the child at that path is switched on or off.</summary>
+        public void SetActive(string childPath, bool active) => activeKeys.Add(new KeyValuePair<string, bool>(childPath, active));
     }
 
     public class RuntimeAnimatorController : Object
@@ -54,19 +61,10 @@ namespace UnityEngine
 
         internal AnimationClip ClipFor(string trigger) => states.TryGetValue(trigger, out AnimationClip c) ? c : null;
 
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                List<AnimationClip> list = new List<AnimationClip>();
-                if (entryClip != null) list.Add(entryClip);
-                foreach (AnimationClip c in states.Values)
-                {
-                    if (c != null && !list.Contains(c)) list.Add(c);
-                }
-                return list.ToArray();
-            }
-        }
+        internal readonly Dictionary<string, AnimationClip> boolStates = new Dictionary<string, AnimationClip>();
+
+        /// <summary>While the bool parameter is on, clip plays and holds its end; when it turns off the entry clip plays.</summary>
+        public void AddBoolState(string parameter, AnimationClip clip) { boolStates[parameter] = clip; }
     }
 
     public class Animator : Behaviour
@@ -81,6 +79,7 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         AnimationClip current;
         bool currentIsEntry;
+        string heldBool;
         float clipTime;
         float lastTime;
 
@@ -93,16 +92,12 @@ namespace UnityEngine
         public float speed { get => m_Speed; set => m_Speed = value; }
 
         public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
 
         internal override void OnCreated() => all.Add(this);
-        internal override void EngineEnable() => Play(m_Controller != null ? m_Controller.entryClip : null, true);
+        internal override void EngineEnable() { heldBool = null; Play(m_Controller != null ? m_Controller.entryClip : null, true); }
         internal override void EngineDisable() { current = null; }
 
         void Play(AnimationClip clip, bool entry)
@@ -117,6 +112,11 @@ namespace UnityEngine
                 Transform target = transform.Find(key.Key);
                 SpriteRenderer renderer = target != null ? target.GetComponent<SpriteRenderer>() : null;
                 if (renderer != null) renderer.sprite = key.Value;
+            }
+            foreach (KeyValuePair<string, bool> key in clip.activeKeys)
+            {
+                Transform target = transform.Find(key.Key);
+                if (target != null) target.gameObject.SetActive(key.Value);
             }
         }
 
@@ -133,6 +133,13 @@ namespace UnityEngine
         void Advance(float dt)
         {
             if (m_Controller == null) return;
+            foreach (KeyValuePair<string, AnimationClip> state in m_Controller.boolStates)
+            {
+                bool on = bools.TryGetValue(state.Key, out bool value) && value;
+                if (on == (heldBool == state.Key)) continue;
+                heldBool = on ? state.Key : null;
+                Play(on ? state.Value : m_Controller.entryClip, !on);
+            }
             for (int i = 0; i < triggers.Count; i++)
             {
                 AnimationClip clip = m_Controller.ClipFor(triggers[i]);
@@ -152,7 +159,7 @@ namespace UnityEngine
             }
             lastTime = clipTime;
             if (!ended) return;
-            if (currentIsEntry) current = null;
+            if (currentIsEntry || heldBool != null) current = null;
             else Play(m_Controller.entryClip, true);
         }
 
@@ -177,7 +184,47 @@ namespace UnityEngine
                     : null;
                 Engine.Call(mb, m, arg);
             }
-            if (!received) Engine.EngineError("'" + go.name + "' AnimationEvent '" + e.functionName + "' has no receiver! Are you missing a component?");
+            if (!received) Engine.EngineError("No script on '" + go.name + "' has a method named '" + e.functionName + "' for its AnimationEvent.");
+        }
+    }
+}
+
+namespace UnityEngine.Animations
+{
+    /// <summary>A transform that a constraint follows, with its share.</summary>
+    [Serializable]
+    public struct ConstraintSource
+    {
+        public Transform sourceTransform;
+        public float weight;
+    }
+
+    /// <summary>While active, puts its object at the weighted mean of its sources' positions each frame, after
+    /// the scripts' Update (a script here, so the engine's message loop runs it).</summary>
+    public class PositionConstraint : MonoBehaviour
+    {
+        [SerializeField] List<ConstraintSource> m_Sources = new List<ConstraintSource>();
+        [SerializeField] bool m_Active;
+
+        public bool constraintActive { get => m_Active; set => m_Active = value; }
+
+        public int AddSource(ConstraintSource source)
+        {
+            m_Sources.Add(source);
+            return m_Sources.Count - 1;
+        }
+
+        void LateUpdate()
+        {
+            Vector3 sum = Vector3.zero;
+            float total = 0f;
+            foreach (ConstraintSource source in m_Sources)
+            {
+                if (source.sourceTransform == null || source.weight <= 0f) continue;
+                sum += source.sourceTransform.position * source.weight;
+                total += source.weight;
+            }
+            if (m_Active && total > 0f) transform.position = sum / total;
         }
     }
 }

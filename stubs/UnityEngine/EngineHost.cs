@@ -117,17 +117,11 @@ namespace UnityEngine
 
         static string SpriteName(Sprite s) => s == null ? "(none)" : s.name;
 
-        /// <summary>Exceptions from scripts (and errors the engine reports, like a missing Invoke method), printed and counted.</summary>
+        /// <summary>Exceptions from scripts, errors the engine reports (like a missing Invoke method) and Debug.LogError calls, printed and counted.</summary>
         public static int ErrorCount => Engine.errorCount;
-
-        /// <summary>The message of the last error counted, or null.</summary>
-        public static string LastError => Engine.lastError;
 
         /// <summary>The active object at that "/" path (as GameObject.Find), or null.</summary>
         public static GameObject FindActive(string path) => Engine.FindByPath(path);
-
-        /// <summary>Names of the clips played by AudioSources since Reset, in order.</summary>
-        public static IReadOnlyList<string> Sounds => Engine.sounds;
     }
 
     /// <summary>The engine's internals: scenes, lifecycle, messages, coroutines, invokes, clones, destroys.</summary>
@@ -213,9 +207,7 @@ namespace UnityEngine
         internal static SceneData activeScene;
         internal static SceneData buildingScene;
         internal static SceneData dontDestroyScene;
-        internal static readonly List<string> sounds = new List<string>();
         internal static int errorCount;
-        internal static string lastError;
 
         static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
         static readonly Dictionary<Type, Messages> messages = new Dictionary<Type, Messages>();
@@ -238,9 +230,9 @@ namespace UnityEngine
             foreach (GameObject p in prefabs) MarkDestroyed(p.m_Transform);
             registered.Clear(); resources.Clear(); prefabs.Clear(); scenes.Clear(); pendingLoads.Clear();
             updaters.Clear(); fixedUpdaters.Clear(); lateUpdaters.Clear(); guiUsers.Clear(); pendingStart.Clear();
-            coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); sounds.Clear();
-            errorCount = 0; lastError = null; anyDestroyed = false; fixedAccumulator = 0;
-            Time.s_Time = 0; Time.s_UnscaledTime = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
+            coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
+            errorCount = 0; anyDestroyed = false; fixedAccumulator = 0;
+            Time.s_Time = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
             Time.deltaTime = 0f; Time.unscaledDeltaTime = 0f; Time.frameCount = 0;
             Physics2D.ResetState(); Animator.all.Clear(); Camera.all.Clear(); Input.ResetState(); PlayerPrefs.Unload();
             SceneManager.ClearHandlers();
@@ -274,7 +266,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = 1f / 60f;
             Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
             Time.s_Time += Time.deltaTime;
-            Time.s_UnscaledTime += Time.unscaledDeltaTime;
             float frameDelta = Time.deltaTime;
             RunStarts();
             fixedAccumulator += frameDelta;
@@ -350,14 +341,12 @@ namespace UnityEngine
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             string first = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
             errorCount++;
-            lastError = e.GetType().Name + ": " + e.Message;
-            Console.WriteLine("ERROR: " + lastError + (first.Length > 0 ? " [" + first + "]" : ""));
+            Console.WriteLine("ERROR: " + e.GetType().Name + ": " + e.Message + (first.Length > 0 ? " [" + first + "]" : ""));
         }
 
         internal static void EngineError(string message)
         {
             errorCount++;
-            lastError = message;
             Console.WriteLine("ERROR: " + message);
         }
 
@@ -736,7 +725,7 @@ namespace UnityEngine
             if (Object.IsNull(obj)) return;
             anyDestroyed = true;
             if (obj is GameObject go) DestroyGameObject(go);
-            else if (obj is Transform) EngineError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            else if (obj is Transform) EngineError("A Transform can't be destroyed by itself; destroy its GameObject.");
             else if (obj is Component c)
             {
                 DisableComponent(c, true);
@@ -830,7 +819,7 @@ namespace UnityEngine
             if (routine == null) { Report(new NullReferenceException("routine is null")); return null; }
             if (!owner.go.live)
             {
-                EngineError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                EngineError("No coroutine can start on '" + owner.name + "': its GameObject is not active.");
                 return null;
             }
             Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
@@ -927,7 +916,7 @@ namespace UnityEngine
                 if (e.repeat < 0f) e.cancelled = true;
                 else e.at += e.repeat;
                 Msg m = MessagesOf(e.target.GetType()).Named(e.name);
-                if (m == null || m.argc != 0) EngineError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.name + " couldn't be called.");
+                if (m == null || m.argc != 0) EngineError("Invoke found no method " + e.target.GetType().Name + "." + e.name + " without parameters to call.");
                 else Call(e.target, m, null);
             }
             invokes.RemoveAll(x => x.cancelled);
@@ -967,12 +956,10 @@ namespace UnityEngine
     public static class Time
     {
         internal static double s_Time;
-        internal static double s_UnscaledTime;
         static float s_TimeScale = 1f;
 
         /// <summary>Scaled time at the start of this frame.</summary>
         public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_UnscaledTime;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -997,8 +984,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
-        public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
     }
 
     /// <summary>Loads happen at the start of the next frame, as in Unity; Single destroys every object not kept by DontDestroyOnLoad.</summary>
@@ -1012,8 +997,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Engine.LoadScene(null, sceneBuildIndex, mode);
 
         public static Scene GetActiveScene() => new Scene(Engine.activeScene);
-        public static int sceneCount => Engine.scenes.Count;
-        public static int sceneCountInBuildSettings => Engine.registered.Count;
 
         internal static void ClearHandlers() { sceneLoaded = null; }
 

@@ -1,5 +1,5 @@
 // A plain stand-in for the Unity engine (not Unity itself): sprites and renderers (placeholders with names), audio
-// (played clips are recorded and printed), Gizmos and IMGUI (they draw nothing).
+// (played clips are printed), Gizmos and IMGUI (they draw nothing).
 using System;
 
 namespace UnityEngine
@@ -19,7 +19,6 @@ namespace UnityEngine
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-        public bool isVisible => m_Enabled && go.live;
     }
 
     public class SpriteRenderer : Renderer
@@ -27,12 +26,10 @@ namespace UnityEngine
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Vector2 m_Size = Vector2.one;
-        [SerializeField] bool m_FlipX;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
     }
 
     public class MeshRenderer : Renderer
@@ -54,43 +51,32 @@ namespace UnityEngine
         }
 
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
-        public int samples => m_Samples;
         public int channels => m_Channels;
         public int frequency => m_Frequency;
     }
 
-    /// <summary>Playing a clip records its name (EngineHost.Sounds) and prints "[sound] name".</summary>
+    /// <summary>Playing a clip prints "[sound] name".</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] AudioClip m_Clip;
         [SerializeField] float m_Volume = 1f;
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_PlayOnAwake = true;
-        bool playing;
-        double startedAt;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
 
-        /// <summary>True from Play until the clip's length has passed (real time), or until Stop; always while looping.</summary>
-        public bool isPlaying => playing && CanPlay && m_Clip != null && (m_Loop || Time.s_UnscaledTime - startedAt < m_Clip.length);
-
         internal override void EngineEnable() { if (m_PlayOnAwake && m_Clip != null) Play(); }
-        internal override void EngineDisable() { playing = false; }
 
         bool CanPlay => enabled && go.activeInHierarchy && go.scene != null && go.scene.loaded;
 
         public void Play()
         {
             if (m_Clip == null || !CanPlay) return;
-            playing = true;
-            startedAt = Time.s_UnscaledTime;
             Record(m_Clip);
         }
-
-        public void Stop() { playing = false; }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 
@@ -102,7 +88,6 @@ namespace UnityEngine
 
         static void Record(AudioClip clip)
         {
-            Engine.sounds.Add(clip.name);
             Console.WriteLine("[sound] " + clip.name);
         }
     }

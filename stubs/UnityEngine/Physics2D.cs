@@ -90,14 +90,6 @@ namespace UnityEngine
         public ContactPoint2D[] contacts => m_Contacts;
         public int contactCount => m_Contacts.Length;
         public ContactPoint2D GetContact(int index) => m_Contacts[index];
-        public Vector2 relativeVelocity
-        {
-            get
-            {
-                Rigidbody2D a = rigidbody, b = otherRigidbody;
-                return (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
-            }
-        }
     }
 
     public struct RaycastHit2D
@@ -126,7 +118,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();

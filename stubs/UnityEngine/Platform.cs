@@ -23,9 +23,7 @@ namespace UnityEngine
         public int fingerId { get; set; }
         /// <summary>Screen pixels.</summary>
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -113,7 +111,7 @@ namespace UnityEngine
             for (int i = 0; i < fingers.Count; i++)
             {
                 Finger f = fingers[i];
-                s_Touches[i] = new Touch { fingerId = f.id, position = f.position, deltaPosition = f.position - f.previous, phase = f.phase, tapCount = 1 };
+                s_Touches[i] = new Touch { fingerId = f.id, position = f.position, phase = f.phase };
             }
             Finger f0 = fingers.Find(x => x.id == 0);
             mouseDown = f0 != null && f0.phase == TouchPhase.Began;
@@ -127,7 +125,6 @@ namespace UnityEngine
 
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static int touchCount => s_Touches.Length;
-        public static Touch GetTouch(int index) => s_Touches[index];
         public static Vector3 mousePosition => s_MousePosition;
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
@@ -264,7 +261,6 @@ namespace UnityEngine
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
     }
 
     /// <summary>What EngineHost.RegisterResource registered under the path (a prefab's component when T is a component type).</summary>
@@ -280,12 +276,13 @@ namespace UnityEngine
         public static Object Load(string path) => Engine.resources.TryGetValue(path, out Object o) ? o : null;
     }
 
-    /// <summary>Prints to standard output (Log as is, "Warning: ...", "Error: ..."); only exceptions count as EngineHost errors.</summary>
+    /// <summary>Prints to standard output: Log as is, LogWarning as "Warning: ...". LogError is an error like a script's exception:
+    /// printed as "ERROR: ..." and counted in EngineHost.ErrorCount.</summary>
     public static class Debug
     {
         static string Text(object message) => message == null ? "Null" : message.ToString();
         public static void Log(object message) => Console.WriteLine(Text(message));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + Text(message));
-        public static void LogError(object message) => Console.WriteLine("Error: " + Text(message));
+        public static void LogError(object message) => Engine.EngineError(Text(message));
     }
 }

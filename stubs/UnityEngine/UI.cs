@@ -130,7 +130,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; } = 1;
     }
 
     public class UIBehaviour : MonoBehaviour

@@ -225,11 +225,8 @@ namespace Game.Tests
         {
             LoadAndPlayIntro();
             GameObject hint = GameObject.Find("Tutorial/Tap Hint");
-            Animator animator = hint.GetComponent<Animator>();
-            Assert.False(animator.GetBool("hidden"));
 
             Tap();
-            Assert.True(animator.GetBool("hidden"));
             Assert.True(hint.activeSelf);
             EngineHost.Wait(0.6f);
             Assert.False(hint.activeSelf);

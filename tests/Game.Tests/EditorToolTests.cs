@@ -62,18 +62,15 @@ namespace Game.Tests
         public void DebugToolsWalkThePlayerOnKeyOneAndKnockItUpAlongTheCurve()
         {
             DataManager.SaveVariable(new Tutorial.Variable { name = Scenes.FirstStageTutorial.DoneVariable, value = "done" });
-            Load("Stage 1-1");
+            Load("Stage 1-2");
             EngineHost.Frames(2);
             Player player = PlayerCharacterContainer.instance.currentPlayer;
-            float startX = player.transform.position.x;
 
-            TargetMovementDestinationSetter setter = Add<TargetMovementDestinationSetter>("Destination Setter");
-            setter.controlledMovement = player.movement;
-            setter.targetPoint = new GameObject("Point").transform;
-            setter.targetPoint.position = player.transform.position + new Vector3(2, 0, 0);
+            TargetMovementDestinationSetter setter = Object.FindObjectOfType<TargetMovementDestinationSetter>();
+            Assert.NotEqual(setter.targetPoint.position.x, setter.controlledMovement.transform.position.x, 1);
             EngineHost.PressKey(KeyCode.Alpha1);
             EngineHost.Wait(2);
-            Assert.Equal(startX + 2, player.transform.position.x, 1);
+            Assert.Equal(setter.targetPoint.position.x, setter.controlledMovement.transform.position.x, 1);
 
             BezeirCurveTester tester = Add<BezeirCurveTester>("Curve Tester");
             tester.action = player.playerAction;

@@ -348,6 +348,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlayersPupaBurstingOverAShieldedBodyDestroyedMeanwhileHurtsNothing()
+        {
+            Enemy shielded = Spawn<ShieldedAction>("Stage 1-2", -4f, -2f, false);
+            JesterbeeAction jesterbee = PlayerCharacterContainer.instance.playerPackageInstances[1].player.GetComponent<JesterbeeAction>();
+            jesterbee.transform.position = shielded.transform.position;
+            jesterbee.LayPupa();
+            EngineHost.Frame();
+            Pupa pupa = Object.FindObjectsOfType<Pupa>().Single();
+            Assert.True(Until(() => !pupa.enabled, 4f));
+
+            shielded.isFlipped = false;
+            Assert.True(Hit(shielded, 9999));
+            Assert.True(shielded.action.isDead);
+            Object.Destroy(shielded.gameObject);
+            Assert.True(Until(() => pupa.explosion.activeSelf, 1f));
+        }
+
+        [Fact]
         public void GrenadierThrowsAnArmedGrenadeForOneChargeAndGetsANewOne()
         {
             Enemy grenadier = Spawn<GrenadeAction>("Stage 2-1", -2.5f);

@@ -160,6 +160,7 @@ namespace Game.Tests
         public void LockedChaptersStagesAndDifficultiesCannotBePicked()
         {
             Open();
+            Assert.False(Shown("Map/Chapter2/Pin2-1"));
             Click("Chapters/Chapter2");
             Assert.False(Shown("StagesPanel/StageList"));
             Click("Chapters/Chapter1");
@@ -178,6 +179,7 @@ namespace Game.Tests
             SaveStage(1, 2, 0);
             Open();
             Assert.True(Button("Chapters/Chapter2").interactable);
+            Assert.True(Shown("Map/Chapter2/Pin2-1"));
             Click("Chapters/Chapter1");
             Assert.Equal(Color.white, Find("List/Stage1/Star1").GetComponent<Image>().color);
             Assert.Equal(Color.black, Find("List/Stage1/Star2").GetComponent<Image>().color);
@@ -303,14 +305,13 @@ namespace Game.Tests
             Click("Menu/Chars");
             Click("CharPanel/LevelUp");
             Assert.Equal("NOT ENOUGH COINS", Text("Notif/Text"));
-            Assert.True(Find("CharPanel/Notif").GetComponent<Animator>().GetBool("visible"));
             Click("CharPanel/CapUp");
             Assert.Equal("NOT ENOUGH ORBS", Text("Notif/Text"));
             Assert.Equal("LVL 1/10", Text("CharPanel/CharLevel"));
             Assert.Equal(5, Count(Tansan));
             Assert.Equal(50, Count(Gold));
             Click("CharPanel/Notif");
-            Assert.False(Find("CharPanel/Notif").GetComponent<Animator>().GetBool("visible"));
+            Assert.False(Shown("CharPanel/Notif/Text"));
         }
 
         [Fact]

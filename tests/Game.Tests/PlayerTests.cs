@@ -102,7 +102,7 @@ namespace Game.Tests
             Assert.True(player.transform.position.x > -4f);
             Assert.False(player.isFlipped);
             Assert.Equal(PlayerMovement.MovementState.RUNNING, player.GetController().playerMovement.movementState);
-            Assert.Contains("Crizy(Clone)/Player/Direction Arrow/Arrow", EngineHost.DescribeScreen());
+            Assert.Contains("Crizy(Clone)/Direction Arrow/Arrow", EngineHost.DescribeScreen());
 
             EngineHost.TouchMove(0, 300f, 500f);
             EngineHost.Wait(3f);
@@ -261,9 +261,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADashAttackThatTheCharactersDataListsWaitsForItsUnlock()
+        {
+            LoadStage();
+            bool dashAttacked = false;
+            Current.playerAction.OnDashAttackHandler += () => dashAttacked = true;
+            Flick(-200f, 0f);
+            EngineHost.Frames(4);
+            Tap();
+            Assert.False(dashAttacked);
+        }
+
+        [Fact]
         public void FlicksJumpAttackJumpAndRollAndATapWhileRollingDashAttacks()
         {
             LoadStage();
+            GameManager.instance.selectedCharactersData[Crizy].unlockableMoves.moves[0].Unlock();
             Player player = Current;
             PlayerAction action = player.playerAction;
             bool jumpAttacked = false, dashAttacked = false;
@@ -292,6 +305,15 @@ namespace Game.Tests
             Assert.True(dashAttacked);
             Assert.True(action.isAttacking);
             Assert.False(player.movement.isDashing);
+        }
+
+        [Fact]
+        public void TheDirectionArrowLiesAlongTheDragWhenThePlayerFacesLeft()
+        {
+            LoadStage();
+            Drag(-150f, 0f, 0.3f);
+            Assert.True(Current.isFlipped);
+            Assert.True(Object.FindObjectOfType<DirectionArrow>().arrowTransform.position.x < Current.transform.position.x);
         }
 
         [Fact]
