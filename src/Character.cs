@@ -43,17 +43,12 @@ public class Character : MonoBehaviour
     public WeaknessTriangle.Element element;
 
     /// <summary>
-    /// Attack used when no attackStatGrowth is set.
-    /// </summary>
-    public int attack = 10;
-
-    /// <summary>
     /// HP per level; when set, the HP total is taken from it in Start.
     /// </summary>
     public StatsGrowthCurve hpStatGrowth;
 
     /// <summary>
-    /// Attack per level; when set, it replaces attack.
+    /// Attack per level.
     /// </summary>
     public StatsGrowthCurve attackStatGrowth;
     #endregion
@@ -200,7 +195,7 @@ public class Character : MonoBehaviour
             return 0;
         }
 
-        int damage = Mathf.RoundToInt(GetAttack() * power / 100f);
+        int damage = Mathf.RoundToInt(attackStatGrowth.GetLevelValue(level) * power / 100f);
 
         if (damage < 1)
         {
@@ -208,16 +203,6 @@ public class Character : MonoBehaviour
         }
 
         return damage;
-    }
-
-    public int GetAttack()
-    {
-        if (attackStatGrowth != null)
-        {
-            return attackStatGrowth.GetLevelValue(level);
-        }
-
-        return attack;
     }
 
     /// <summary>

@@ -32,20 +32,7 @@ public class GameManager : MonoBehaviour
 
         instance = this;
         DontDestroyOnLoad(gameObject);
-        KeepTwoCharacterSlots();
         SceneManager.sceneLoaded += OnSceneLoaded;
-    }
-
-    /// <summary>
-    /// Covers a battle scene that holds this GameManager itself and has loaded before it awoke.
-    /// </summary>
-    void Start()
-    {
-        if (instance != this)
-        {
-            return;
-        }
-        InitializeLoadedStage();
     }
 
     void OnDestroy()
@@ -74,24 +61,6 @@ public class GameManager : MonoBehaviour
         stage.InitializeStage();
     }
 
-    void KeepTwoCharacterSlots()
-    {
-        if (selectedCharactersData != null && selectedCharactersData.Length >= 2)
-        {
-            return;
-        }
-
-        CharacterSelectData[] slots = new CharacterSelectData[2];
-        if (selectedCharactersData != null)
-        {
-            for (int i = 0; i < selectedCharactersData.Length; i++)
-            {
-                slots[i] = selectedCharactersData[i];
-            }
-        }
-        selectedCharactersData = slots;
-    }
-
     public static StageInfo GetSelectedStageInfo()
     {
         if (instance == null)
@@ -103,11 +72,6 @@ public class GameManager : MonoBehaviour
 
     public static void SetSelectedStageInfo(StageInfo stageInfo, StageInfo.Difficulty difficulty)
     {
-        if (instance == null)
-        {
-            Debug.LogError("GameManager: no instance to hold the selected stage");
-            return;
-        }
         instance.selectedStageInfo = stageInfo;
         instance.stageDifficulty = difficulty;
     }

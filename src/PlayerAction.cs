@@ -107,59 +107,49 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// True while dead, attacking, flinching, down, grabbed or swapping in.
     /// </summary>
-    protected bool IsBusy()
-    {
+    protected bool IsBusy() {
         return isDead || isAttacking || isFlinching || isDown || isGrabbed || isSwappingIn;
     }
 
-    protected bool IsAirborne()
-    {
+    protected bool IsAirborne() {
         return character.movement != null && character.movement.isAirborne;
     }
 
-    public virtual bool CanAttack()
-    {
+    public virtual bool CanAttack() {
         return !IsBusy() && !IsAirborne();
     }
 
-    public virtual bool CanCharge()
-    {
+    public virtual bool CanCharge() {
         return !IsBusy() && !IsAirborne() && !isCharging && !character.hasItem && IsMoveAvailable(UnlockablePlayerMovesName.CHARGE_ATTACK);
     }
 
     /// <summary>
     /// Whether a dash may turn into a dash attack.
     /// </summary>
-    public virtual bool CanDash()
-    {
+    public virtual bool CanDash() {
         return !IsBusy() && IsMoveAvailable(UnlockablePlayerMovesName.DASH_ATTACK);
     }
 
-    public bool CanDodgeRoll()
-    {
+    public bool CanDodgeRoll() {
         return !IsBusy() && !IsAirborne() && !isCharging && IsMoveAvailable(UnlockablePlayerMovesName.DODGE_ROLL);
     }
 
-    public virtual bool CanJump()
-    {
+    public virtual bool CanJump() {
         return !IsBusy() && !IsAirborne() && !isCharging;
     }
 
-    public virtual bool CanJumpAttack()
-    {
+    public virtual bool CanJumpAttack() {
         return !IsBusy() && !IsAirborne() && !character.hasItem && IsMoveAvailable(UnlockablePlayerMovesName.JUMP_ATTACK);
     }
 
-    public bool CanSwap()
-    {
+    public bool CanSwap() {
         return !IsBusy() && !IsAirborne() && IsMoveAvailable(UnlockablePlayerMovesName.SWAP);
     }
 
     /// <summary>
     /// False for a move that the character's data lists as unlockable, until it is unlocked.
     /// </summary>
-    protected bool IsMoveAvailable(UnlockablePlayerMovesName moveName)
-    {
+    protected bool IsMoveAvailable(UnlockablePlayerMovesName moveName) {
         return unlockableMoves == null || unlockableMoves.moves == null
             || !System.Array.Exists(unlockableMoves.moves, move => move != null && move.moveName == moveName)
             || unlockableMoves.IsMoveUnlocked(moveName);
@@ -168,10 +158,8 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// An empty hand with an item in reach.
     /// </summary>
-    public bool CanPickUp()
-    {
-        if (character.hasItem || pickUpHitValues == null)
-        {
+    public bool CanPickUp() {
+        if (character.hasItem || pickUpHitValues == null) {
             return false;
         }
 
@@ -181,10 +169,8 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// True for a hit of the combo's last step.
     /// </summary>
-    public bool IsLastAttackOfCombo(AttackHitValues hitValues)
-    {
-        if (hitValues == null || hitValues.attackType != AttackType.NORMAL || currentAttackIndex < 0)
-        {
+    public bool IsLastAttackOfCombo(AttackHitValues hitValues) {
+        if (hitValues == null || hitValues.attackType != AttackType.NORMAL || currentAttackIndex < 0) {
             return false;
         }
 
@@ -197,16 +183,13 @@ public class PlayerAction : CharacterAction
     /// A tap: throws the held item, else picks up an item in reach, else plays the next step of the
     /// combo.
     /// </summary>
-    public override void Attack()
-    {
-        if (character.hasItem)
-        {
+    public override void Attack() {
+        if (character.hasItem) {
             ItemAttack();
             return;
         }
 
-        if (CanPickUp())
-        {
+        if (CanPickUp()) {
             PickUp();
             return;
         }
@@ -217,12 +200,10 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Plays the combo's last step (a charge released without the stamina for the charge attack).
     /// </summary>
-    public void DoLastAttack()
-    {
+    public void DoLastAttack() {
         int lastAttack = battleStats.maxAttackCounter - 1;
 
-        if (lastAttack < 0)
-        {
+        if (lastAttack < 0) {
             lastAttack = 0;
         }
 
@@ -234,18 +215,15 @@ public class PlayerAction : CharacterAction
     /// The clip is chosen from the counter, then the counter moves on to the next step (wrapping
     /// after the last).
     /// </summary>
-    protected void BasicAttack()
-    {
+    protected void BasicAttack() {
         currentAttackIndex = attackCounter;
         base.Attack();
         SetAttackCounter(attackCounter + 1);
         RaiseActionEvent(OnBasicAttackHandler);
     }
 
-    public override void DoAttack(AttackHitValues attackHitValues)
-    {
-        if (attackHitValues == null)
-        {
+    public override void DoAttack(AttackHitValues attackHitValues) {
+        if (attackHitValues == null) {
             return;
         }
 
@@ -257,8 +235,7 @@ public class PlayerAction : CharacterAction
         HitTargets(boxes, damage, attackHitValues);
     }
 
-    public override void ChargeAttack()
-    {
+    public override void ChargeAttack() {
         currentAttackIndex = -1;
         EndCharge();
         EndBlock();
@@ -271,8 +248,7 @@ public class PlayerAction : CharacterAction
         DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.DO_CHARGE_ATTACK, 1);
     }
 
-    public override void DashAttack()
-    {
+    public override void DashAttack() {
         base.DashAttack();
         currentAttackIndex = -1;
         EndCharge();
@@ -285,8 +261,7 @@ public class PlayerAction : CharacterAction
         DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.DO_DASH_ATTACK, 1);
     }
 
-    public override void JumpAttack()
-    {
+    public override void JumpAttack() {
         currentAttackIndex = -1;
         base.JumpAttack();
 
@@ -294,8 +269,7 @@ public class PlayerAction : CharacterAction
         DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.DO_JUMP_ATTACK, 1);
     }
 
-    public override void StartSpecial()
-    {
+    public override void StartSpecial() {
         currentAttackIndex = -1;
         base.StartSpecial();
         DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.DO_SPECIAL_ATTACK, 1);
@@ -307,21 +281,18 @@ public class PlayerAction : CharacterAction
     /// attacks launch it (the initial curve on the ground, the finisher curve in the air), other
     /// hits keep an airborne target aloft.
     /// </summary>
-    public override bool TryHit(HitBox hitbox, int damage, AttackHitValues hitValues, bool canBeBlocked = true)
-    {
+    public override bool TryHit(HitBox hitbox, int damage, AttackHitValues hitValues, bool canBeBlocked = true) {
         float efctUp = 0f;
         float weakDown = 0f;
 
-        if (Cats.CatSystem.instance != null)
-        {
+        if (Cats.CatSystem.instance != null) {
             efctUp = Cats.CatSystem.instance.GetStatsTotal(Cats.ComputationStat.EFCT_UP);
             weakDown = Cats.CatSystem.instance.GetStatsTotal(Cats.ComputationStat.WEAK_DOWN);
         }
 
         OnHitEffect onHitEffect = null;
 
-        if (hitValues != null)
-        {
+        if (hitValues != null) {
             onHitEffect = hitValues.onHitEffect;
         }
 
@@ -329,8 +300,7 @@ public class PlayerAction : CharacterAction
         damage = CheckAirborneDamage(hitValues, hitbox, damage);
         bool isDamage = hitbox.ReceiveDamage(damage, character, transform, canBeBlocked, onHitEffect, efctUp, weakDown);
 
-        if (!isDamage)
-        {
+        if (!isDamage) {
             return false;
         }
 
@@ -339,42 +309,31 @@ public class PlayerAction : CharacterAction
 
         Character target = hitbox.character;
 
-        if (target == null)
-        {
+        if (target == null) {
             return true;
         }
 
-        if (target.action.isDead)
-        {
+        if (target.action.isDead) {
             RegisterEnemyKillType(target.element);
             RegisterEnemyKillAttack(hitValues);
             return true;
         }
 
-        if (IsLastAttackOfCombo(hitValues))
-        {
+        if (IsLastAttackOfCombo(hitValues)) {
             KnockUpTarget(target, false);
-        }
-        else if (hitValues != null && hitValues.attackType == AttackType.CHARGE)
-        {
+        } else if (hitValues != null && hitValues.attackType == AttackType.CHARGE) {
             KnockUpTarget(target, true);
-        }
-        else if (target.movement != null && target.movement.isAirborne)
-        {
+        } else if (target.movement != null && target.movement.isAirborne) {
             target.action.KnockUp(knockUpSustainCurve);
         }
 
         return true;
     }
 
-    private void KnockUpTarget(Character target, bool isAbsolute)
-    {
-        if (target.movement != null && target.movement.isAirborne)
-        {
+    private void KnockUpTarget(Character target, bool isAbsolute) {
+        if (target.movement != null && target.movement.isAirborne) {
             target.action.KnockUp(knockUpFinisherCurve, isAbsolute);
-        }
-        else
-        {
+        } else {
             target.action.KnockUp(knockUpInitialCurve, isAbsolute);
         }
     }
@@ -383,19 +342,16 @@ public class PlayerAction : CharacterAction
     /// Rolls a critical hit: critRate percent (plus the Cats CRIT_RATE total) of hits deal
     /// critDamage percent (plus the Cats CRIT_DMG total) more.
     /// </summary>
-    public int ApplyCrit(int damage)
-    {
+    public int ApplyCrit(int damage) {
         float rate = critRate;
         float bonus = critDamage;
 
-        if (Cats.CatSystem.instance != null)
-        {
+        if (Cats.CatSystem.instance != null) {
             rate += Cats.CatSystem.instance.GetStatsTotal(Cats.ComputationStat.CRIT_RATE);
             bonus += Cats.CatSystem.instance.GetStatsTotal(Cats.ComputationStat.CRIT_DMG);
         }
 
-        if (Random.Range(0f, 100f) >= rate)
-        {
+        if (Random.Range(0f, 100f) >= rate) {
             return damage;
         }
 
@@ -405,19 +361,16 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// A hit on an airborne target deals airborneDamagePercentage percent, at least 1.
     /// </summary>
-    public int CheckAirborneDamage(AttackHitValues hitValues, HitBox hitbox, int damage)
-    {
+    public int CheckAirborneDamage(AttackHitValues hitValues, HitBox hitbox, int damage) {
         Character target = hitbox.character;
 
-        if (hitValues == null || target == null || target.movement == null || !target.movement.isAirborne)
-        {
+        if (hitValues == null || target == null || target.movement == null || !target.movement.isAirborne) {
             return damage;
         }
 
         int airborneDamage = Mathf.RoundToInt(damage * airborneDamagePercentage / 100f);
 
-        if (damage > 0 && airborneDamage < 1)
-        {
+        if (damage > 0 && airborneDamage < 1) {
             airborneDamage = 1;
         }
 
@@ -426,10 +379,8 @@ public class PlayerAction : CharacterAction
     #endregion
 
     #region Charge
-    public override void StartCharge()
-    {
-        if (isCharging)
-        {
+    public override void StartCharge() {
+        if (isCharging) {
             return;
         }
 
@@ -442,16 +393,14 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Ends or cancels the charge; the charge pose and effect go only if a charge was on.
     /// </summary>
-    public override void EndCharge()
-    {
+    public override void EndCharge() {
         bool wasCharging = isCharging || isChargeReady;
 
         base.EndCharge();
         isChargeReady = false;
         chargeTimer = 0f;
 
-        if (wasCharging)
-        {
+        if (wasCharging) {
             animationController.EndCharge();
             CancelChargeEffect();
         }
@@ -460,30 +409,24 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Hides the charge-ready effect.
     /// </summary>
-    public virtual void CancelChargeEffect()
-    {
-        if (chargeReadyEffect != null)
-        {
+    public virtual void CancelChargeEffect() {
+        if (chargeReadyEffect != null) {
             chargeReadyEffect.SetActive(false);
         }
     }
 
-    private void UpdateChargeTimer()
-    {
-        if (!isCharging || isChargeReady)
-        {
+    private void UpdateChargeTimer() {
+        if (!isCharging || isChargeReady) {
             return;
         }
 
         chargeTimer -= Time.deltaTime;
 
-        if (chargeTimer <= 0f)
-        {
+        if (chargeTimer <= 0f) {
             isChargeReady = true;
             animationController.SetChargeReady(true);
 
-            if (chargeReadyEffect != null)
-            {
+            if (chargeReadyEffect != null) {
                 chargeReadyEffect.SetActive(true);
             }
         }
@@ -494,17 +437,14 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Takes the first item in reach in hand.
     /// </summary>
-    public override void PickUp()
-    {
-        if (character.hasItem || pickUpHitValues == null)
-        {
+    public override void PickUp() {
+        if (character.hasItem || pickUpHitValues == null) {
             return;
         }
 
         Item[] items = Item.GetItems(pickUpHitValues, character);
 
-        if (items.Length == 0)
-        {
+        if (items.Length == 0) {
             return;
         }
 
@@ -523,12 +463,10 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Attacking with an item throws it.
     /// </summary>
-    public override void ItemAttack()
-    {
+    public override void ItemAttack() {
         base.ItemAttack();
 
-        if (!character.hasItem)
-        {
+        if (!character.hasItem) {
             return;
         }
 
@@ -539,10 +477,8 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Lets go of the held item where the player stands, in the active section.
     /// </summary>
-    public override void DropItem()
-    {
-        if (!character.hasItem)
-        {
+    public override void DropItem() {
+        if (!character.hasItem) {
             return;
         }
 
@@ -551,12 +487,9 @@ public class PlayerAction : CharacterAction
 
         Section section = Section.GetActiveSection();
 
-        if (section != null)
-        {
+        if (section != null) {
             droppedItem.transform.parent = section.transform;
-        }
-        else
-        {
+        } else {
             droppedItem.transform.parent = null;
         }
 
@@ -566,13 +499,11 @@ public class PlayerAction : CharacterAction
     #endregion
 
     #region Custom methods
-    public override void OnBeingHit(Transform source, OnHitEffect onHitEffect = null)
-    {
+    public override void OnBeingHit(Transform source, OnHitEffect onHitEffect = null) {
         character.movement.EndDash();
         EndCharge();
 
-        if (character.hasItem)
-        {
+        if (character.hasItem) {
             DropItem();
         }
 
@@ -582,15 +513,12 @@ public class PlayerAction : CharacterAction
         base.OnBeingHit(source, onHitEffect);
     }
 
-    public override void Flinch()
-    {
-        if (sturdyLevel > 0)
-        {
+    public override void Flinch() {
+        if (sturdyLevel > 0) {
             return;
         }
 
-        if (IsAirborne())
-        {
+        if (IsAirborne()) {
             return;
         }
 
@@ -604,15 +532,12 @@ public class PlayerAction : CharacterAction
         animationController.TriggerFlinch();
     }
 
-    public override void KnockUp(BezeirCurve knockUpCurve, bool isAbsolute = false)
-    {
-        if (isDead)
-        {
+    public override void KnockUp(BezeirCurve knockUpCurve, bool isAbsolute = false) {
+        if (isDead) {
             return;
         }
 
-        if (sturdyLevel > 1 && !isAbsolute)
-        {
+        if (sturdyLevel > 1 && !isAbsolute) {
             return;
         }
 
@@ -624,15 +549,12 @@ public class PlayerAction : CharacterAction
         base.KnockUp(knockUpCurve, isAbsolute);
     }
 
-    public override void Down(bool isAbsolute = false)
-    {
-        if (isDead)
-        {
+    public override void Down(bool isAbsolute = false) {
+        if (isDead) {
             return;
         }
 
-        if (sturdyLevel > 1 && !isAbsolute)
-        {
+        if (sturdyLevel > 1 && !isAbsolute) {
             return;
         }
 
@@ -647,8 +569,7 @@ public class PlayerAction : CharacterAction
         animationController.TriggerDown();
     }
 
-    public override void GetUp()
-    {
+    public override void GetUp() {
         attackTimer = GetClipLength(actionClips.getUpClip);
         animationController.TriggerGetUp();
     }
@@ -656,15 +577,12 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Swaps to a living partner, or, with none, opens the game-over screen.
     /// </summary>
-    public override void OnDeath()
-    {
-        if (isDead)
-        {
+    public override void OnDeath() {
+        if (isDead) {
             return;
         }
 
-        if (isGrabbed)
-        {
+        if (isGrabbed) {
             ReleaseFromGrab();
         }
 
@@ -678,36 +596,30 @@ public class PlayerAction : CharacterAction
         isDead = true;
 
         // Without a death knock-up there is no knock-up end to play the death animation.
-        if (!isKnockedUp)
-        {
+        if (!isKnockedUp) {
             animationController.TriggerDeath();
         }
 
         player.DisableController();
 
         if (SwapManager.instace != null && PlayerCharacterContainer.instance != null &&
-            PlayerCharacterContainer.instance.GetSwappablePackageIndex() != -1)
-        {
+            PlayerCharacterContainer.instance.GetSwappablePackageIndex() != -1) {
             SwapManager.instace.Swap(true);
-        }
-        else
-        {
-            ShowGameOver();
+        } else {
+            GameOverMenu.Show();
         }
     }
 
     /// <summary>
     /// The victory pose at the end of the stage.
     /// </summary>
-    public void Victory()
-    {
+    public void Victory() {
         EndCharge();
         character.movement.Idle();
         animationController.TriggerVictory();
     }
 
-    public void EnableController()
-    {
+    public void EnableController() {
         player.EnableController();
     }
     #endregion
@@ -718,10 +630,8 @@ public class PlayerAction : CharacterAction
     /// invulnerable until the swap-in ends. A character that does not travel in (as Luwan and
     /// the Mayor do from the camera edge) ends its swap-in on the next frame.
     /// </summary>
-    public virtual void SwapIn(Player swapOutPlayer)
-    {
-        if (swapOutRoutine != null)
-        {
+    public virtual void SwapIn(Player swapOutPlayer) {
+        if (swapOutRoutine != null) {
             StopCoroutine(swapOutRoutine);
             swapOutRoutine = null;
         }
@@ -740,12 +650,10 @@ public class PlayerAction : CharacterAction
         StartCoroutine(EndSwapInInPlace());
     }
 
-    private IEnumerator EndSwapInInPlace()
-    {
+    private IEnumerator EndSwapInInPlace() {
         yield return null;
 
-        if (isSwappingIn && transform.position == swapInPosition)
-        {
+        if (isSwappingIn && transform.position == swapInPosition) {
             OnSwapInEnd();
         }
     }
@@ -753,12 +661,10 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Hands the swap back to SwapManager (OnPlayerSwapInHandler), which gives this player control.
     /// </summary>
-    public virtual void OnSwapInEnd()
-    {
+    public virtual void OnSwapInEnd() {
         isSwappingIn = false;
 
-        if (SwapManager.instace != null && SwapManager.instace.OnPlayerSwapInHandler != null)
-        {
+        if (SwapManager.instace != null && SwapManager.instace.OnPlayerSwapInHandler != null) {
             SwapManager.instace.OnPlayerSwapInHandler(player);
         }
     }
@@ -767,17 +673,14 @@ public class PlayerAction : CharacterAction
     /// Leaves the fight for swapInPlayer: no control, the swap-out animation, then the package is
     /// put away. A dead character stays where it fell.
     /// </summary>
-    public void SwapOut(Player swapInPlayer)
-    {
+    public void SwapOut(Player swapInPlayer) {
         player.DisableController();
 
-        if (SwapManager.instace != null && SwapManager.instace.OnPlayerSwapOutHandler != null)
-        {
+        if (SwapManager.instace != null && SwapManager.instace.OnPlayerSwapOutHandler != null) {
             SwapManager.instace.OnPlayerSwapOutHandler(player);
         }
 
-        if (isDead)
-        {
+        if (isDead) {
             return;
         }
 
@@ -789,44 +692,35 @@ public class PlayerAction : CharacterAction
         swapOutRoutine = StartCoroutine(LeaveAfterSwapOut());
     }
 
-    private IEnumerator LeaveAfterSwapOut()
-    {
+    private IEnumerator LeaveAfterSwapOut() {
         yield return new WaitForSeconds(swapOutDuration);
 
         swapOutRoutine = null;
         PlayerPackage package = GetComponentInParent<PlayerPackage>();
 
-        if (package != null)
-        {
+        if (package != null) {
             package.gameObject.SetActive(false);
-        }
-        else
-        {
+        } else {
             character.gameObject.SetActive(false);
         }
     }
     #endregion
 
     #region Update methods
-    public override void ImportantUpdate()
-    {
+    public override void ImportantUpdate() {
         base.ImportantUpdate();
         UpdateChargeTimer();
     }
 
-    public override void UpdateDownTimer()
-    {
-        if (downTimer > 0f)
-        {
+    public override void UpdateDownTimer() {
+        if (downTimer > 0f) {
             downTimer -= Time.deltaTime;
 
             // A dead character never gets up.
-            if (downTimer <= 0f && !isDead)
-            {
+            if (downTimer <= 0f && !isDead) {
                 GetUp();
 
-                if (downCounter <= 0)
-                {
+                if (downCounter <= 0) {
                     downCounter = battleStats.maxAttackToDown;
                 }
             }
@@ -835,15 +729,12 @@ public class PlayerAction : CharacterAction
     #endregion
 
     #region Quest events
-    public void RegisterDamageDealtEvent(int damage)
-    {
+    public void RegisterDamageDealtEvent(int damage) {
         DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.DAMAGE_DEALT, damage);
     }
 
-    public void RegisterEnemyKillType(WeaknessTriangle.Element element)
-    {
-        switch (element)
-        {
+    public void RegisterEnemyKillType(WeaknessTriangle.Element element) {
+        switch (element) {
             case WeaknessTriangle.Element.POWER:
                 DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.KO_ENEMY_POWER_TYPE, 1);
                 break;
@@ -856,15 +747,12 @@ public class PlayerAction : CharacterAction
         }
     }
 
-    private void RegisterEnemyKillAttack(AttackHitValues hitValues)
-    {
-        if (hitValues == null)
-        {
+    private void RegisterEnemyKillAttack(AttackHitValues hitValues) {
+        if (hitValues == null) {
             return;
         }
 
-        switch (hitValues.attackType)
-        {
+        switch (hitValues.attackType) {
             case AttackType.JUMP:
                 DailyQuestManager.RegisterEvent(DailyQuestManager.QuestEvent.KO_ENEMY_W_JUMP_ATTACK, 1);
                 break;
@@ -882,35 +770,28 @@ public class PlayerAction : CharacterAction
     #endregion
 
     #region Helpers
-    private static void RaiseActionEvent(ActionEventHandler handler)
-    {
-        if (handler != null)
-        {
+    private static void RaiseActionEvent(ActionEventHandler handler) {
+        if (handler != null) {
             handler();
         }
     }
 
-    private static float GetClipLength(AnimationClip clip)
-    {
-        if (clip == null)
-        {
+    private static float GetClipLength(AnimationClip clip) {
+        if (clip == null) {
             return 0f;
         }
 
         return clip.length;
     }
 
-    private float GetDownDuration()
-    {
+    private float GetDownDuration() {
         float duration = 0f;
 
-        if (actionClips != null && actionClips.mDownClip != null)
-        {
+        if (actionClips != null && actionClips.mDownClip != null) {
             duration = actionClips.mDownClip.GetDesiredDuration();
         }
 
-        if (duration <= 0f)
-        {
+        if (duration <= 0f) {
             duration = downDuration;
         }
 
@@ -920,55 +801,17 @@ public class PlayerAction : CharacterAction
     /// <summary>
     /// Leaves out the boxes on the player's side (whose parent is tagged "Player").
     /// </summary>
-    private static HitBox[] GetBoxesOffPlayerSide(HitBox[] hitBoxes)
-    {
+    private static HitBox[] GetBoxesOffPlayerSide(HitBox[] hitBoxes) {
         HitBox[] playerSide = HitBox.GetHitBoxesWithParentTag("Player", hitBoxes);
         List<HitBox> kept = new List<HitBox>();
 
-        for (int i = 0; i < hitBoxes.Length; i++)
-        {
-            if (System.Array.IndexOf(playerSide, hitBoxes[i]) == -1)
-            {
+        for (int i = 0; i < hitBoxes.Length; i++) {
+            if (System.Array.IndexOf(playerSide, hitBoxes[i]) == -1) {
                 kept.Add(hitBoxes[i]);
             }
         }
 
         return kept.ToArray();
-    }
-
-    /// <summary>
-    /// With no game-over menu loaded, GameOverMenu.Show only loads its scene; the menu is shown
-    /// again once loaded, from the container, which outlives this player's GameObject.
-    /// </summary>
-    private void ShowGameOver()
-    {
-        GameOverMenu.Show();
-
-        if (GameOverMenu.instance != null)
-        {
-            return;
-        }
-
-        MonoBehaviour runner = this;
-
-        if (PlayerCharacterContainer.instance != null)
-        {
-            runner = PlayerCharacterContainer.instance;
-        }
-
-        runner.StartCoroutine(ShowGameOverWhenLoaded());
-    }
-
-    private static IEnumerator ShowGameOverWhenLoaded()
-    {
-        while (GameOverMenu.instance == null)
-        {
-            yield return null;
-        }
-
-        // One more frame, so the menu's Start (which hides its panel) has run.
-        yield return null;
-        GameOverMenu.Show();
     }
     #endregion
 }

@@ -6,51 +6,17 @@
 public class PlayerMovement : CharacterMovement
 {
     /// <summary>
-    /// What the player's movement is doing, airborne first.
+    /// Read only by DirectionArrow.OldLateUpdate, which nothing calls.
     /// </summary>
     public enum MovementState
     {
-        IDLE,
-        WALKING,
-        RUNNING,
-        DASHING,
-        DODGE_ROLLING,
-        AIRBORNE
+        IDLE
     }
 
     public float dodgeRollSpeed = 7f;
     public float dodgeRollDuration = 0.4f;
 
-    public MovementState movementState
-    {
-        get
-        {
-            if (isAirborne)
-            {
-                return MovementState.AIRBORNE;
-            }
-
-            if (isDodgeRolling)
-            {
-                return MovementState.DODGE_ROLLING;
-            }
-
-            if (isDashing)
-            {
-                return MovementState.DASHING;
-            }
-
-            switch (GetLocomotionState())
-            {
-                case global::MovementState.WALKING:
-                    return MovementState.WALKING;
-                case global::MovementState.RUNNING:
-                    return MovementState.RUNNING;
-                default:
-                    return MovementState.IDLE;
-            }
-        }
-    }
+    public MovementState movementState;
 
     /// <summary>
     /// The player can be steered while the movement is enabled, on the ground and not rolling.

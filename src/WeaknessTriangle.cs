@@ -3,8 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The element triangle: SPEED beats POWER, POWER beats TECH, TECH beats SPEED. An effective hit
 /// deals more damage, a weak one less. The icons and colours come from the WeaknessTriangle asset
-/// loaded from Resources at RESOURCE_PATH; without it the icons are null and the colours are the
-/// defaults below.
+/// loaded from Resources at RESOURCE_PATH.
 /// </summary>
 public class WeaknessTriangle : ScriptableObject
 {
@@ -32,18 +31,13 @@ public class WeaknessTriangle : ScriptableObject
     public Sprite speedIcon;
     public Sprite techIcon;
 
-    public Color powerColor = GetDefaultColor(Element.POWER);
-    public Color speedColor = GetDefaultColor(Element.SPEED);
-    public Color techColor = GetDefaultColor(Element.TECH);
+    public Color powerColor;
+    public Color speedColor;
+    public Color techColor;
 
     public static Sprite GetIcon(Element element)
     {
         WeaknessTriangle triangle = Load();
-
-        if (triangle == null)
-        {
-            return null;
-        }
 
         switch (element)
         {
@@ -59,11 +53,6 @@ public class WeaknessTriangle : ScriptableObject
     public static Color ElementToColor(Element element)
     {
         WeaknessTriangle triangle = Load();
-
-        if (triangle == null)
-        {
-            return GetDefaultColor(element);
-        }
 
         switch (element)
         {
@@ -116,18 +105,5 @@ public class WeaknessTriangle : ScriptableObject
     private static WeaknessTriangle Load()
     {
         return Resources.Load<WeaknessTriangle>(RESOURCE_PATH);
-    }
-
-    private static Color GetDefaultColor(Element element)
-    {
-        switch (element)
-        {
-            case Element.POWER:
-                return new Color(0.91f, 0.30f, 0.24f, 1f);
-            case Element.SPEED:
-                return new Color(0.20f, 0.60f, 0.86f, 1f);
-            default:
-                return new Color(0.18f, 0.80f, 0.44f, 1f);
-        }
     }
 }

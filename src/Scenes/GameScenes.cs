@@ -30,6 +30,9 @@ namespace Scenes
             triangle.powerIcon = Build.Sprite("power");
             triangle.speedIcon = Build.Sprite("speed");
             triangle.techIcon = Build.Sprite("tech");
+            triangle.powerColor = new Color(0.91f, 0.30f, 0.24f);
+            triangle.speedColor = new Color(0.20f, 0.60f, 0.86f);
+            triangle.techColor = new Color(0.18f, 0.80f, 0.44f);
             EngineHost.RegisterResource(WeaknessTriangle.RESOURCE_PATH, triangle);
         }
     }

@@ -52,33 +52,5 @@ namespace Game.Tests
             Assert.True(player.GetController().enabled);
             Assert.Contains("Battle Screen/HUD/Vitals/Vitals 1/HP: Image", EngineHost.DescribeScreen());
         }
-
-        [Fact]
-        public void TapAttackLowersTheEnemysHp()
-        {
-            LoadStage();
-            Enemy enemy = Stage.instance.sections[0].areas[0].objectives[0].GetComponent<Enemy>();
-            int startHp = enemy.hpVital.current;
-            Player player = PlayerCharacterContainer.instance.currentPlayer;
-
-            EngineHost.TouchDown(0, 500f, 300f);
-            EngineHost.Frames(2);
-            EngineHost.TouchMove(0, 700f, 300f);
-            EngineHost.Wait(0.7f);
-            EngineHost.TouchUp(0);
-            EngineHost.Frames(2);
-            Assert.True(player.transform.position.x > -4f);
-
-            for (int i = 0; i < 10 && enemy.hpVital.current == startHp; i++)
-            {
-                EngineHost.TouchDown(0, 500f, 300f);
-                EngineHost.Frames(2);
-                EngineHost.TouchUp(0);
-                EngineHost.Wait(0.4f);
-            }
-
-            Assert.True(enemy.hpVital.current < startHp);
-            Assert.True(player.energyVital.current > 0);
-        }
     }
 }

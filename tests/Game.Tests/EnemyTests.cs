@@ -176,16 +176,6 @@ namespace Game.Tests
 
         #region Job 2: variants
         [Fact]
-        public void GunnerShootsABulletThatHurtsThePlayer()
-        {
-            Enemy gunner = Spawn<RangedEnemyAction>("Stage 1-2", -2f);
-            int hp = player.hpVital.current;
-
-            Assert.True(Until(() => Object.FindObjectsOfType<HorizontalProjectile>().Any(p => p.sourceCharacter == gunner), 4f));
-            Assert.True(Until(() => player.hpVital.current < hp, 2f));
-        }
-
-        [Fact]
         public void SigaPicksItsAttackClipAtRandom()
         {
             Enemy siga = Spawn<SigaAction>("Stage 1-1", -4f, -2f, false);

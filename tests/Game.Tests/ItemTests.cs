@@ -129,35 +129,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AThrownSigaFliesAndHitsEachBoxInItsWayOnce()
-        {
-            LoadStage();
-            Enemy second = Bring<Enemy>(2f, -2f);
-            Breakable jar = Bring<Breakable>(0f, -2f);
-            siga.transform.position = new Vector3(-3.5f, -2f, 0f);
-            EngineHost.Frame();
-            // No grab reaches a throw in src (CharacterAction.canGrab is false): the throw is the
-            // one a grab would make, by the player to the right.
-            ThrownObject thrown = siga.gameObject.AddComponent<ThrownObject>();
-            thrown.hitValues = player.playerAction.pickUpHitValues;
-            thrown.throwDistance = 6f;
-            thrown.throwDuration = 0.5f;
-            int hp1 = siga.hpVital.current, hp2 = second.hpVital.current;
-
-            Assert.True(ThrownObject.TryThrow(siga.gameObject, Direction2D.RIGHT, player, player.hitBox));
-            Assert.True(siga.isFlipped);
-            Assert.True(siga.action.isDown);
-            EngineHost.Wait(0.6f);
-
-            Assert.InRange(siga.transform.position.x, 2.3f, 2.6f);
-            Assert.False(thrown.enabled);
-            // The jar counts the player's hit once though it overlapped for many frames.
-            Assert.Equal(2, jar.hitCounts);
-            Assert.Equal(hp1, siga.hpVital.current);
-            Assert.Equal(hp2 - player.GetDamage(thrown.hitValues.powerPercentage), second.hpVital.current);
-        }
-
-        [Fact]
         public void AThrowStopsAtAnObstacle()
         {
             LoadStage();

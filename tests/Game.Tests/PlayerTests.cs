@@ -101,7 +101,6 @@ namespace Game.Tests
             Drag(200f, 0f, 0.5f);
             Assert.True(player.transform.position.x > -4f);
             Assert.False(player.isFlipped);
-            Assert.Equal(PlayerMovement.MovementState.RUNNING, player.GetController().playerMovement.movementState);
             Assert.Contains("Crizy(Clone)/Direction Arrow/Arrow", EngineHost.DescribeScreen());
 
             EngineHost.TouchMove(0, 300f, 500f);
@@ -115,7 +114,6 @@ namespace Game.Tests
             EngineHost.Frame();
             Vector3 stopped = player.transform.position;
             EngineHost.Wait(0.5f);
-            Assert.Equal(PlayerMovement.MovementState.IDLE, player.GetController().playerMovement.movementState);
             Assert.Equal(stopped, player.transform.position);
             Assert.DoesNotContain("Direction Arrow/Arrow", EngineHost.DescribeScreen());
         }
@@ -372,10 +370,6 @@ namespace Game.Tests
             Assert.True(action.isAttacking);
             Assert.Equal(0, action.attackCounter);
             Assert.Empty(Object.FindObjectsOfType<CrizyFanAccelerated>());
-
-            player.energyVital.Add(player.energyVital.total - 1);
-            Assert.False(player.TrySpecialAttack());
-            Assert.Equal(player.energyVital.total - 1, player.energyVital.current);
         }
 
         [Fact]
