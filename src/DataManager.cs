@@ -1360,6 +1360,7 @@ public class DataManager : MonoBehaviour
         DeleteAllFilesInDirectory(inventoryPath);
         DeleteAllFilesInDirectory(shopPath);
         DeleteAllFilesInDirectory(energyPath);
+        PlayerPrefs.DeleteKey("Energy");
         DeleteAllFilesInDirectory(variablePath);
         DeleteAllFilesInDirectory(cooldownPath);
         DeleteAllFilesInDirectory(catDataPath);

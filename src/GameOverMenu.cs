@@ -28,6 +28,7 @@ public class GameOverMenu : MonoBehaviour
     public bool hidesOnStart = true;
     private float countdownTimer;
     public bool isPaused = false;
+    private static bool showWhenLoaded;
 
     private void Awake()
     {
@@ -48,6 +49,12 @@ public class GameOverMenu : MonoBehaviour
         {
             Hide();
         }
+
+        if (showWhenLoaded)
+        {
+            showWhenLoaded = false;
+            Show();
+        }
     }
 
     public static void CreateInstance()
@@ -56,13 +63,13 @@ public class GameOverMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// With no menu loaded yet, this only loads the Game Over scene; the panel is not shown until
-    /// the next call.
+    /// With no menu loaded yet, this loads the Game Over scene, whose menu shows itself on Start.
     /// </summary>
     public static void Show()
     {
         if (instance == null)
         {
+            showWhenLoaded = true;
             CreateInstance();
             return;
         }
@@ -122,13 +129,13 @@ public class GameOverMenu : MonoBehaviour
     /// Update the countdown timer and its display
     private void UpdateCountdown()
     {
-        // The timer keeps running below zero, so the display rounds to "0" then negative values,
-        // and OnCountdownZero fires every frame after.
-        countdownTimer -= Time.deltaTime;
+        // The timer stops at zero, so the display ends at "0" and OnCountdownZero fires once.
+        countdownTimer = Mathf.Max(0f, countdownTimer - Time.deltaTime);
         // "{0:0}" rounds to a whole number: 5.6 shows as "6".
         countdownText.text = string.Format("{0:0}", countdownTimer);
         if (countdownTimer <= 0f)
         {
+            PauseCountdown();
             OnCountdownZero();
         }
     }

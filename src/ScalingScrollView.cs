@@ -265,8 +265,7 @@ public class ScalingScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
     #region External Functions
     /// <summary>
-    /// Only moves within the list, with no wrapping. OnSetFocus fires twice here, once inside
-    /// SetFocus and once below.
+    /// Only moves within the list, with no wrapping. OnSetFocus fires once, inside SetFocus.
     /// </summary>
     public void Next()
     {
@@ -275,11 +274,6 @@ public class ScalingScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
         if (focusIndex < entries.Count)
         {
             SetFocus(focusIndex);
-
-            if (OnSetFocus != null)
-            {
-                OnSetFocus();
-            }
         }
 
 
@@ -293,11 +287,6 @@ public class ScalingScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
         if (focusIndex >= 0)
         {
             SetFocus(focusIndex);
-
-            if (OnSetFocus != null)
-            {
-                OnSetFocus();
-            }
         }
 
 

@@ -39,12 +39,12 @@ public class ShieldedAction : EnemyAction {
     }
 
     private void Start() {
+        // Runs before the pick-up trigger, so that trigger goes to the body chosen by the shield
+        // state.
+        SetActiveCharacter();
         if (hasShield) {
             activeAnimationController.TriggerPickUp();
         }
-        // Runs after the pick-up trigger, so that trigger goes to the controller chosen by the
-        // current shield state.
-        SetActiveCharacter();
     }
 
     private void SetActiveCharacter() {

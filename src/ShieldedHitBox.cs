@@ -13,10 +13,10 @@ public class ShieldedHitBox : HitBox {
             return false;
         }
 
-        // Blocked only when the source is on the facing side, the shield is held and the enemy is
-        // grounded; hits from behind, airborne hits and hits with no source character take the
-        // normal path.
-        if (sourceCharacter != null && IsInFront(sourceCharacter.transform.position) &&
+        // Blocked only when the attack can be blocked, the source is on the facing side, the shield
+        // is held and the enemy is grounded; unblockable hits, hits from behind, airborne hits and
+        // hits with no source character take the normal path.
+        if (canBeBlocked && sourceCharacter != null && IsInFront(sourceCharacter.transform.position) &&
             shieldedAction.hasShield &&
             !character.movement.isAirborne) {
             isReceivedAttackDirect = false;

@@ -21,8 +21,8 @@ public class TitleScreenManager : MonoBehaviour
         // level.
         if (PlayerPrefs.HasKey("First Play"))
         {
-            // The delay is the reciprocal of loadSceneDelay: 2 gives 0.5 seconds, while the audio
-            // fade uses the full 2.
+            // The delay is the reciprocal of loadSceneDelay, the time the music takes to fade at
+            // loadSceneDelay volume per second: 2 gives 0.5 seconds.
             Invoke("LoadOverworld", 1f / loadSceneDelay);
         }
         else

@@ -54,6 +54,9 @@ namespace Controller
         }
         void Update()
         {
+            if (!hasControl)
+                return;
+
             HandleMobileTouches();
         }
 
@@ -150,13 +153,13 @@ namespace Controller
             if (playerAction.isAttacking || playerAction.isFlinching || playerAction.isDown || playerAction.isDead || playerMovement.isAirborne)
                 return;
 
-            // A tap while dashing becomes a dash attack only if the player allows one; otherwise
-            // it is a normal attack.
-            if (playerMovement.isDashing&& player.TryDashAttack())
+            // A tap while dashing becomes a dash attack only if it is enabled and the player allows
+            // one; otherwise it is a normal attack, if attacks are enabled.
+            if (playerMovement.isDashing && dashAttackEnabled && player.TryDashAttack())
             {
                 playerAction.DashAttack();
             }
-            else
+            else if (attackEnabled)
             {
                 playerAction.Attack();
             }
@@ -168,7 +171,7 @@ namespace Controller
             if (playerAction.isAttacking || playerAction.isFlinching || playerAction.isDown || playerAction.isDead || playerMovement.isAirborne)
                 return;
 
-            if (!playerAction.isCharging)
+            if (!playerAction.isCharging && chargeEnabled)
                 playerAction.StartCharge();
         }
 
@@ -186,12 +189,12 @@ namespace Controller
                 {
                     playerAction.ChargeAttack();
                 }
-                else
+                else if (attackEnabled)
                 {
                     playerAction.DoLastAttack();
                 }
             }
-            else
+            else if (attackEnabled)
             {
                 playerAction.Attack();
             }
@@ -209,18 +212,19 @@ namespace Controller
             Direction2D dir = VectorToDirection2D.Convert(direction);
             if (dir == Direction2D.UP)
             {
-                // An upward flick is a jump attack if allowed, else a plain jump.
-                if (player.TryJumpAttack())
+                // An upward flick is a jump attack if allowed, else a plain jump; neither while jumps
+                // are disabled.
+                if (jumpEnabled && player.TryJumpAttack())
                 {
                     playerAction.JumpAttack();
                 }
-                else
+                else if (jumpEnabled)
                 {
                     playerMovement.Jump();
                 }
             }
 
-            if (dir == Direction2D.LEFT || dir == Direction2D.RIGHT)
+            if ((dir == Direction2D.LEFT || dir == Direction2D.RIGHT) && dashEnabled)
             {
                 // Sideways flicks turn the player toward the flick before dashing, so the dash
                 // goes that way.
@@ -232,7 +236,7 @@ namespace Controller
         void OnDrag(Vector2 direction)
         {
             
-            if (playerAction.isAttacking || playerAction.isFlinching || playerAction.isDown || playerAction.isDead || playerMovement.isAirborne)
+            if (playerAction.isAttacking || playerAction.isFlinching || playerAction.isDown || playerAction.isDead || playerMovement.isAirborne || !moveEnabled)
                 return;
 
             player.FaceDirection(direction);
@@ -243,7 +247,7 @@ namespace Controller
         {
             
             // Ending a drag in the air does not force the idle pose, so the jump is not cut short.
-            if (playerMovement.isAirborne)
+            if (playerMovement.isAirborne || !moveEnabled)
                 return;
 
             playerMovement.Idle();

@@ -8,10 +8,10 @@ namespace Tutorial {
         private bool scaleDeltaStarted;
 
         private void Update () {
-            // Time scale keeps falling every frame with no floor until STOP_SCALE_DELTA runs; for
-            // example, a value of 2 takes about half a second to go from 1 to 0.
+            // Time scale falls by value per real second down to 0 until STOP_SCALE_DELTA runs; for
+            // example, a value of 2 takes half a second to go from 1 to 0.
             if (scaleDeltaStarted) {
-                Time.timeScale -= Time.deltaTime * value;
+                Time.timeScale = Mathf.Max(0f, Time.timeScale - Time.unscaledDeltaTime * value);
             }
         }
 

@@ -320,6 +320,10 @@ namespace Game.Tests
             Assert.True(Hit(shielded, 5));
             Assert.Equal(hp, shielded.hpVital.current);
             Assert.Equal(4, action.shieldStrength);
+            Assert.True(shielded.hitBox.ReceiveDamage(5, player, player.transform, false));
+            Assert.True(shielded.hpVital.current < hp);
+            Assert.Equal(4, action.shieldStrength);
+            hp = shielded.hpVital.current;
 
             shielded.isFlipped = false;
             Assert.True(Hit(shielded, 5));

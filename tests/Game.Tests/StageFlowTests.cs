@@ -300,10 +300,22 @@ namespace Game.Tests
             Assert.True(music.volume < 1f);
             EngineHost.Wait(4.6f);
             Assert.Equal("0", TextAt("Game Over Panel/Countdown"));
+            EngineHost.Wait(1f);
+            Assert.Equal("0", TextAt("Game Over Panel/Countdown"));
 
             Click("Game Over Panel/Home");
             EngineHost.Frames(2);
             Assert.Equal("Over World", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void GameOverAskedForBeforeItsSceneIsLoadedShowsOnceItIs()
+        {
+            Load("Clean Scene");
+            GameOverMenu.Show();
+            EngineHost.Frames(2);
+            Assert.True(Shown("Game Over Panel"));
+            Assert.Equal("6", TextAt("Game Over Panel/Countdown"));
         }
 
         [Fact]
