@@ -547,11 +547,11 @@ public class EnemyController : MonoBehaviour
         float yDist = Random.Range(1.2f, 2.5f);
         if (posInArea.y > 0)
         {
-            tY = (float)(targetPosition.y - yDist);
+            tY = targetPosition.y - yDist;
         }
         else
         {
-            tY = (float)(targetPosition.y + yDist);
+            tY = targetPosition.y + yDist;
         }
         targetPoint = new Vector2(tX, tY);
     }

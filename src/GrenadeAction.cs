@@ -71,7 +71,7 @@ public class GrenadeAction : EnemyAction
     public override void DropItem() {
         // Assumes the held item is a Grenade; any other item makes the cast throw.
         Grenade grenade = (Grenade)character.item;
-        Vector3 offset = (Vector3)dropItemHitValues.GetWorldOrigin(transform.position, character.isFlipped);
+        Vector3 offset = dropItemHitValues.GetWorldOrigin(transform.position, character.isFlipped);
         character.item.OnItemDropped(offset);
         character.item = null;
 
