@@ -85,7 +85,7 @@ namespace Game.Tests
             return enemy.hitBox.ReceiveDamage(damage, player, player.transform);
         }
 
-        #region Job 1: AI
+        #region AI
         [Fact]
         public void SigaSpotsTheNearingPlayerTakesASlotBesideItAndHitsOnlyThePlayer()
         {
@@ -174,7 +174,7 @@ namespace Game.Tests
         }
         #endregion
 
-        #region Job 2: variants
+        #region variants
         [Fact]
         public void SigaPicksItsAttackClipAtRandom()
         {
@@ -377,7 +377,7 @@ namespace Game.Tests
         }
         #endregion
 
-        #region Job 3: hit reactions
+        #region hit reactions
         [Fact]
         public void APlayersHitLowersHpFlinchesAndShowsTheBarForAWhile()
         {
@@ -478,7 +478,7 @@ namespace Game.Tests
         }
         #endregion
 
-        #region Jobs 4 and 5: death and coins
+        #region death and coins
         [Fact]
         public void AtZeroHpTheEnemyDropsCoinsFliesOffAndLeavesItsArea()
         {
