@@ -67,9 +67,9 @@ public class StageInfo : ScriptableObject
     public bool AutoLoot()
     {
         // Costs 2 energy; with less than that nothing is given and no cooldown is set.
-        if (EnergyManager.instance.energy < 2) {return false;}
+        if (EnergyManager.instance.energy < GlobalConstants.AUTO_LOOT_ENERGY_COST) {return false;}
 
-        EnergyManager.instance.ConsumeEnergy(2);
+        EnergyManager.instance.ConsumeEnergy(GlobalConstants.AUTO_LOOT_ENERGY_COST);
         ItemAmountPair pair = autoLootReward;
         Inventory.instance.AddItem(pair.inventoryItem, pair.amount);
         RewardMenu.AddItem(pair);
@@ -90,7 +90,7 @@ public class StageInfo : ScriptableObject
     {
         string uniqueKey = chapterNumber + "-" + stageNumber;
         // Quick loot cooldown of 300 seconds, keyed per stage like "2-5".
-        double interval = 300;
+        double interval = GlobalConstants.QUICK_LOOT_COOLDOWN_SEC;
         System.DateTime finishTime = System.DateTime.Now.AddSeconds(interval);
 
         DataManager.SaveQuicklootEndCooldown(finishTime, uniqueKey);

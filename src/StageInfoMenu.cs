@@ -200,7 +200,7 @@ public class StageInfoMenu : MonoBehaviour
 
 			// The fill ratio is measured against the 5-minute cooldown that AutoLoot uses; 150
 			// seconds left gives 0.5.
-			float timeRatio = 1f * secondsLeft / (5 * 60);
+			float timeRatio = 1f * secondsLeft / GlobalConstants.QUICK_LOOT_COOLDOWN_SEC;
 			cooldownImage.fillAmount = timeRatio;
 
 			int h = secondsLeft / 3600;
@@ -262,14 +262,14 @@ public class StageInfoMenu : MonoBehaviour
 		}
 
 		RewardMenu.AddItem(itemAmount);
-		double quicklootCDSeconds = 5 * 60;
+		double quicklootCDSeconds = GlobalConstants.QUICK_LOOT_COOLDOWN_SEC;
 		DateTime endCooldown = DateTime.Now.AddSeconds(quicklootCDSeconds);
 
 		// The cooldown is stored per chapter and stage, like "2-5", so each stage has its own timer.
 		DataManager.SaveQuicklootEndCooldown(endCooldown, stageInfo.chapterNumber + "-" + stageInfo.stageNumber);
 
 		// Costs 2 energy, the same as Play; HasEnergyForAutoLoot checks the same threshold.
-		EnergyManager.instance.ConsumeEnergy(2);
+		EnergyManager.instance.ConsumeEnergy(GlobalConstants.AUTO_LOOT_ENERGY_COST);
 		Inventory.instance.AddItem(itemAmount.inventoryItem, itemAmount.amount);
 		CloseMenu();
 	}
@@ -277,7 +277,7 @@ public class StageInfoMenu : MonoBehaviour
 	bool HasEnergyForAutoLoot()
     {
 		bool hasEnergy = false;
-		if(EnergyManager.instance.energy >= 2)
+		if(EnergyManager.instance.energy >= GlobalConstants.AUTO_LOOT_ENERGY_COST)
         {
 			hasEnergy = true;
         }
