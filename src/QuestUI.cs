@@ -72,7 +72,7 @@ public class QuestUI : MonoBehaviour
 
         // No clamp here, so progress above the requirement overfills the value and a requirement
         // of 0 divides by zero.
-        float value = (float) questProgress.currentValue / (float) quest.requiredValue;
+        float value = (float) questProgress.currentValue / quest.requiredValue;
         fillImage.fillAmount = value;
 
         // The claim button shows once the requirement is met, even for a claimed quest; the
