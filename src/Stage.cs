@@ -101,7 +101,7 @@ public class Stage : MonoBehaviour
             onStageComplete();
         }
         // The victory screen and saving run 3 seconds after the rewards are given.
-        Invoke("EndStage", 3f);
+        Invoke("EndStage", GlobalConstants.VICTORY_DELAY);
     }
 
     public void EndStage()
