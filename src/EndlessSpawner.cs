@@ -124,7 +124,7 @@ public class EndlessSpawner : MonoBehaviour
     {
         // One level per 4 kills, e.g. 10 kills gives level 3, capped at 30.
         spawnLevel = 1 + killCount / 4;
-        spawnLevel = Mathf.Clamp(spawnLevel, 1, 30);
+        spawnLevel = Mathf.Clamp(spawnLevel, 1, GlobalConstants.MAX_LEVEL_CAP);
     }
 
     void SetConcurrentEnemyCount()
