@@ -19,8 +19,7 @@ public class Stage : MonoBehaviour
 
     void Start()
     {
-        StageEvent ps = () => {PlayerPrefs.SetInt("First Play", 1);};
-        onStageComplete += ps;
+        onStageComplete += () => {PlayerPrefs.SetInt("First Play", 1);};
     }
 
     void Update() 
