@@ -39,7 +39,7 @@ public class SwapButton : MonoBehaviour {
         if (!player.GetController().resbakEnabled) return false;
         if (!player.GetController().hasControl) return false;
         // A fixed energy cost of 50 is needed before the button appears.
-        if (player.energyVital.current < 50) return false;
+        if (player.energyVital.current < GlobalConstants.RESBAK_ENERGY_COST) return false;
         return true;
     }
 

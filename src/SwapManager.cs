@@ -77,7 +77,7 @@ public class SwapManager : MonoBehaviour
 
         // Energy is taken from the outgoing character before the swap, and is charged even when
         // ignoreConditions skips the checks.
-        PlayerCharacterContainer.instance.currentPlayer.energyVital.Consume(50);
+        PlayerCharacterContainer.instance.currentPlayer.energyVital.Consume(GlobalConstants.RESBAK_ENERGY_COST);
         SetSwapCooldown();
 
         // The camera drops its target here and gets the incoming character again in
