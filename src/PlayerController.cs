@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour
     void HandleMobileTouches() {
         // Only the first two touches are handled; later ones are ignored each frame.
         for (int i = 0; i < Input.touches.Length; i++) {
-            if(i >= 2) {
+            if(i >= GlobalConstants.MAX_TOUCH_HANDLED) {
                 return; // this does not handle more than max touch
             }
             
