@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Issue 5: Stage 1-1 (a replay: the first-stage tutorial is done) played by touch. Crizy starts
+    /// Stage 1-1 (a replay: the first-stage tutorial is done) played by touch. Crizy starts
     /// at world (-5, -2) = screen (460, 340) facing right, Jesterbee is the partner, a Siga (60 HP)
     /// waits at (0, -2); one world unit is 100 px. Random is seeded (the Siga's moves, crits) and crits
     /// are off where damage is counted.
