@@ -226,7 +226,7 @@ public class CharacterScreenManager : MonoBehaviour
         int currentLevel = selectedCharacterData.currentLevel;
         // Must match the cap limit of 30 in CanCapUp. The increment is shown while level+1 is at
         // most 30, so up to level 29.
-        int maxLevel = 30;
+        int maxLevel = GlobalConstants.MAX_LEVEL_CAP;
 
         string incrementAtkStat = string.Empty;
         string incrementHPStat = string.Empty;       
@@ -384,7 +384,7 @@ public class CharacterScreenManager : MonoBehaviour
 
     private bool CanCapUp()
     {
-        bool meetCapRequirement = selectedCharacterData.currentLevelCap < 30; //hardcoded
+        bool meetCapRequirement = selectedCharacterData.currentLevelCap < GlobalConstants.MAX_LEVEL_CAP;
         return meetCapRequirement;
     }
 

@@ -122,7 +122,7 @@ namespace Cats
         public bool CanLevelUp() {
             // Level 30 is the hard cap; both resources are checked against the cost for the
             // current level, not the next.
-            if (HasEnoughFish() && HasEnoughGold() && level < 30) {
+            if (HasEnoughFish() && HasEnoughGold() && level < GlobalConstants.MAX_LEVEL_CAP) {
                 return true;
             }
 

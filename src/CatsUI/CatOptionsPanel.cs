@@ -98,7 +98,7 @@ namespace CatsUI {
             catIcon.sprite = selectedCatData.catIcon;
             coinsRequiredText.text = selectedCatData.GetRequiredCoins().ToString();
             // At level 30 or above the required-coin text is replaced with MAX.
-            if (selectedCatData.level >= 30) coinsRequiredText.text = "MAX";
+            if (selectedCatData.level >= GlobalConstants.MAX_LEVEL_CAP) coinsRequiredText.text = "MAX";
         }
 
         /// <summary>
