@@ -37,15 +37,15 @@ namespace Cats {
         public void LoadEquipedCats() {
             equipedCatsIndexes = DataManager.GetEquipedCatsIndexes();
             // clean invalid data
-            if (equipedCatsIndexes.Length < 3) {
+            if (equipedCatsIndexes.Length < GlobalConstants.EQUIP_CAT_SLOTS) {
                 SetDefaultEquipedIndexes();
             }
         }
 
         void SetDefaultEquipedIndexes() {
             // -1 marks an empty slot throughout this class.
-            equipedCatsIndexes = new int[3];
-            for(int i = 0; i < 3; i++) {
+            equipedCatsIndexes = new int[GlobalConstants.EQUIP_CAT_SLOTS];
+            for(int i = 0; i < GlobalConstants.EQUIP_CAT_SLOTS; i++) {
                 equipedCatsIndexes[i] = -1;
             }
             DataManager.SaveEquipedCatsIndexes(equipedCatsIndexes);
