@@ -37,7 +37,7 @@ public class DynamicRectSize : MonoBehaviour
 
     private void SetDynamicSize()
     {
-        Awe();
+        SetCanvasSize();
     }
 
     public static Vector2 GetCurrentScreenAspectRation()
@@ -54,7 +54,7 @@ public class DynamicRectSize : MonoBehaviour
         return new Vector2(Screen.width, Screen.height);
     }
 
-    public void Awe ()
+    public void SetCanvasSize ()
     {
         // scaler must be assigned; rectTransform is filled in Awake.
         Vector2 referenceResolution = scaler.referenceResolution;
