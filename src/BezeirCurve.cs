@@ -30,10 +30,10 @@ public struct BezeirCurve {
         Vector2[] interpolatedPoints = points;
         // An empty array reaches the final index with no element and throws.
         while(interpolatedPoints.Length > 1) {
-            Vector2[] j = interpolatedPoints;
-            interpolatedPoints = new Vector2[j.Length - 1];
+            Vector2[] previousPoints = interpolatedPoints;
+            interpolatedPoints = new Vector2[previousPoints.Length - 1];
             for (int i = 0; i < interpolatedPoints.Length; i++) {
-                interpolatedPoints[i] = GetPosition(j[i], j[i + 1], time);
+                interpolatedPoints[i] = GetPosition(previousPoints[i], previousPoints[i + 1], time);
             }
         }
         
