@@ -85,13 +85,13 @@ namespace Cinematics
 
 			while (innerPoints.Length > 1)
 			{
-				Vector2[] points = innerPoints;
-				innerPoints = new Vector2[points.Length - 1];
+				Vector2[] previousPoints = innerPoints;
+				innerPoints = new Vector2[previousPoints.Length - 1];
 
 				for (int i = 0; i < innerPoints.Length; i++)
 				{
 					// Time is not clamped; Vector2.Lerp clamps it to 0..1.
-					innerPoints[i] = GetPosition(points[i], points[i + 1], time);
+					innerPoints[i] = GetPosition(previousPoints[i], previousPoints[i + 1], time);
 				}
 			}
 
