@@ -23,13 +23,13 @@ public class Formulator : MonoBehaviour
     public void GetValuesFromCurve()
     {
     	curveValues = new List<int>();
-    	// Despite the name, this is the value range; with 45 and 909 it is 864.
-    	float time_delta = lastLevelValue - firstLevelValue;
+    	// The value range; with 45 and 909 it is 864.
+    	float value_delta = lastLevelValue - firstLevelValue;
 
     	float offset = curve.Evaluate(0);
     	float max_y = curve.Evaluate(1);
 
-    	Debug.Log(string.Format("Offset: {0}, max Y: {1}, TD: {2}", offset, max_y, time_delta));
+    	Debug.Log(string.Format("Offset: {0}, max Y: {1}, TD: {2}", offset, max_y, value_delta));
 
     	float tempY_delta = max_y - offset;
 
@@ -43,7 +43,7 @@ public class Formulator : MonoBehaviour
     		// lastLevelValue. A flat curve makes the divisor zero.
     		y = (y - offset) / tempY_delta;
 
-    		int value = Mathf.RoundToInt(firstLevelValue + time_delta * y);
+    		int value = Mathf.RoundToInt(firstLevelValue + value_delta * y);
     		curveValues.Add(value);
     	}
     }
@@ -51,12 +51,12 @@ public class Formulator : MonoBehaviour
     [Button]
     public void SetCurveY(int level, int value)
     {
-    	float time_delta = lastLevelValue - firstLevelValue;
+    	float value_delta = lastLevelValue - firstLevelValue;
 
     	// Levels are 1-based here, unlike the 0-based loop above; level 1 maps to time 0.
     	float time = ((float)level - 1f) / ((float)maxLevel - 1f);
     	// Inverse of the mapping above, assuming a curve running from 0 to 1.
-    	float y = ((float)value - (float)firstLevelValue) / time_delta;
+    	float y = ((float)value - (float)firstLevelValue) / value_delta;
 
     	Debug.Log(string.Format("time: {0} y: {1}", time, y));
 
