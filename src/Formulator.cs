@@ -7,7 +7,7 @@ public class Formulator : MonoBehaviour
     public List<int> curveValues;
     public AnimationCurve curve;
 
-    public int maxLevel = 30;
+    public int maxLevel = GlobalConstants.MAX_LEVEL_CAP;
     public int firstLevelValue = 45;
     public int lastLevelValue = 909;
 
