@@ -42,8 +42,7 @@ public struct BezeirCurve {
 
     Vector2 GetPosition(Vector2 pointA, Vector2 pointB, float time) {
         // Lerp clamps time to 0..1, so values outside land on the end points.
-        Vector2 interpolate = Vector2.Lerp(pointA, pointB, time);
-        return interpolate;
+        return Vector2.Lerp(pointA, pointB, time);
     }
 
     public BezeirCurve Clone() {

@@ -50,9 +50,7 @@ public class JsonTester : MonoBehaviour
     		newtj.innerClasses[i].option = "awe " + (i+1);
     	}
 
-    	string strResult = JsonUtility.ToJson(newtj);
-
-    	jsonString = strResult;
+    	jsonString = JsonUtility.ToJson(newtj);
     	Debug.Log("result: " + jsonString);
     }
 }

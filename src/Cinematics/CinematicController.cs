@@ -101,9 +101,7 @@ namespace Cinematics
 
 		private Vector2 GetPosition(Vector2 pointA, Vector2 pointB, float time)
 		{
-			Vector2 pointResult = Vector2.Lerp(pointA, pointB, time);
-
-			return pointResult;
+			return Vector2.Lerp(pointA, pointB, time);
 		}
 
 	}
