@@ -636,13 +636,11 @@ public class EnemyController : MonoBehaviour
     {
         bool isTargetSlotInRight = IsTargetSlotInRightSide();
 
-        // Names are swapped, but Random.Range takes either order, so a random point inside the
-        // border box is picked.
-        Vector2 min = GetMaxEngagingBorder();
-        Vector2 max = GetMinEngagingBorder();
+        Vector2 max = GetMaxEngagingBorder();
+        Vector2 min = GetMinEngagingBorder();
 
-        float xPoint = Random.Range(max.x, min.x);
-        float yPoint = Random.Range(max.y, min.y);
+        float xPoint = Random.Range(min.x, max.x);
+        float yPoint = Random.Range(min.y, max.y);
 
         return new Vector2(xPoint, yPoint);
     }
