@@ -173,7 +173,7 @@ public class CharacterScreenManager : MonoBehaviour
 
         // A requirement of 0 gives NaN or infinity here; the clamp does not turn NaN into a valid
         // fill.
-        float rawFillAmount = (float) tansansOwned / (float) requiredTansan;
+        float rawFillAmount = (float) tansansOwned / requiredTansan;
         float fillAmount = Mathf.Clamp(rawFillAmount, 0, 1);
 
         tansanFillBar.fillAmount = fillAmount;
@@ -192,7 +192,7 @@ public class CharacterScreenManager : MonoBehaviour
         orbIcon.sprite = selectedCharacterData.orb.icon;
         orbCount.text = string.Format("{0}/{1}", orbsOwned, requiredOrbs);
 
-        float rawFillAmount = (float) orbsOwned / (float) requiredOrbs;
+        float rawFillAmount = (float) orbsOwned / requiredOrbs;
         float fillAmount = Mathf.Clamp(rawFillAmount, 0, 1);
 
         orbFillBar.fillAmount = fillAmount;
@@ -211,7 +211,7 @@ public class CharacterScreenManager : MonoBehaviour
         unlockTansanIcon.sprite = selectedCharacterData.tansan.icon;
         unlockTansanCount.text = string.Format("{0}/{1}", tansansOwned, requiredTansans);
 
-        float rawFillAmount = (float) tansansOwned / (float) requiredTansans;
+        float rawFillAmount = (float) tansansOwned / requiredTansans;
         float fillAmount = Mathf.Clamp(rawFillAmount, 0, 1);
 
         unlockTansanFillBar.fillAmount = fillAmount;

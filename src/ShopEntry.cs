@@ -115,7 +115,7 @@ public class ShopEntry : MonoBehaviour
         }
         // The denominator follows the same forced-restock switch as the cost. For example, 3 of
         // max 5 gives fill 0.6 and the text "3/5".
-        float fillAmount = (float)itemStock.availablePurchase / (float)max;
+        float fillAmount = (float)itemStock.availablePurchase / max;
         purchaseFillImage.fillAmount = fillAmount;
         purchaseCountText.text = string.Format("{0}/{1}", itemStock.availablePurchase, max);
     }

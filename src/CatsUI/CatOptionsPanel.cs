@@ -113,7 +113,7 @@ namespace CatsUI {
 
             // A required count of 0 yields infinity or NaN; Clamp maps infinity to 1 but leaves
             // NaN unchanged.
-            float rate = (float)inventoryAmount / (float)requiredAmount;
+            float rate = (float)inventoryAmount / requiredAmount;
             rate = Mathf.Clamp(rate, 0, 1);
             fishFillImage.fillAmount = rate;
         }
