@@ -36,7 +36,7 @@ public class Formulator : MonoBehaviour
     	for(int i = 0; i < maxLevel; i++)
     	{
     		// Level index i spans 0..1 across maxLevel entries; maxLevel of 1 divides by zero.
-    		float time = (float)i / (float)(maxLevel - 1);
+    		float time = (float)i / (maxLevel - 1);
     		float y = curve.Evaluate(time);
 
     		// Normalises the curve so its value at time 0 maps to firstLevelValue and at time 1 to
